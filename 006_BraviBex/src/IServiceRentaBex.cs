@@ -6,10 +6,10 @@ using BraviBex.Model;
 namespace BraviBex
 {
     /// <summary>
-    /// Duplex contract: the service reaches clients through IServiceRentaBexCallback.
+    /// Duplex contract: the service reaches clients through IServiceRgAuthCallback.
     /// </summary>
-    [ServiceContract(CallbackContract = typeof(IServiceRentaBexCallback))]
-    public interface IServiceRentaBex
+    [ServiceContract(CallbackContract = typeof(IServiceRgAuthCallback))]
+    public interface IServiceRgAuth
     {
         [OperationContract]
         string Reconnect(string mac, string clientHash);
@@ -34,7 +34,7 @@ namespace BraviBex
     /// <summary>
     /// Интерфейс обратного вызова
     /// </summary>
-    public interface IServiceRentaBexCallback
+    public interface IServiceRgAuthCallback
     {
         [OperationContract(IsOneWay = true)]
         void RequestAccessControl(bool access, string clientHash = "");

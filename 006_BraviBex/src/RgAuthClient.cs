@@ -31,7 +31,7 @@ namespace BraviBex
             {
                 Init();
                 string _retVal = await Task.Factory.StartNew(() => _service.GetAuthToken()).ConfigureAwait(false);
-                result = PHPCryptography.StringCipher.Decrypt(_retVal, "<TOKEN_CIPHER_KEY>");
+                result = PHPCryptography.StringCipher.Decrypt(_retVal, ServiceRgAuth.protectKey);
             }
             catch(Exception e)
             {
@@ -48,7 +48,7 @@ namespace BraviBex
             {
                 Init();
                 string _retVal = await Task.Factory.StartNew(() => _service.GetSubscriptionToken()).ConfigureAwait(false);
-                result = PHPCryptography.StringCipher.Decrypt(_retVal, "");
+                result = PHPCryptography.StringCipher.Decrypt(_retVal, ServiceRgAuth.protectKey);
             }
             catch(Exception e)
             {

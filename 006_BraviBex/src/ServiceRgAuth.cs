@@ -21,7 +21,7 @@ namespace BraviBex
     public class ServiceRgAuth : IServiceRgAuth
     {
 
-        private const string protectKey = "PROTECT_KEY_PLACEHOLDER";
+        internal const string protectKey = "PROTECT_KEY_PLACEHOLDER";
 
         OperationContext _computerContext;
         Computer _currentComputer;
@@ -60,7 +60,7 @@ namespace BraviBex
 
                         Property p = new Property();
 
-                        if (p.AdminConfirmType == AdminConfirmType.none)
+                        if (p.AdminConfirmType == Property.APIType.none)
                         {
                             HandAccessControl(mac,gameId,gameName);
                         }

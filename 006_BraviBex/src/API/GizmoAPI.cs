@@ -163,8 +163,8 @@ namespace BraviBex.API
         }
 
         /// <summary>
-        /// Keeps only non-deleted product time whose purchase date and expiry date both lie after
-        /// DateTime.Now, compared in local time.
+        /// Keeps only non-deleted product time bought before DateTime.Now and expiring after it,
+        /// compared in local time.
         /// </summary>
         public async Task<List<string>> GetProductTime(int userId)
         {
@@ -172,7 +172,7 @@ namespace BraviBex.API
             List<UserProductTime> userProductTimes = await this.GetProductTimeApi(userId);
             foreach (UserProductTime product in userProductTimes)
             {
-                if (product.isDeleted == false && product.purchaseDate > DateTime.Now && product.expiryDate > DateTime.Now)
+                if (product.isDeleted == false && product.purchaseDate <= DateTime.Now && product.expiryDate > DateTime.Now)
                 {
                     output.Add(product.productName);
                 }

@@ -1,4 +1,3 @@
-using BraviBex.SendingData;
 using System;
 
 
@@ -6,8 +5,6 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using Microsoft.Win32;
-using Utility;
-using Utility.Network.Http;
 
 namespace BraviBex.Model
 {

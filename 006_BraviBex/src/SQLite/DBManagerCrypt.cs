@@ -3,7 +3,6 @@ using System;
 using System.Data.Common;
 using System.IO;
 using System.Security.Cryptography;
-using MyLog.Model;
 using INIFile.Files;
 using System.Windows.Forms;
 using Microsoft.Data.Sqlite;
@@ -74,6 +73,11 @@ namespace BraviBex.SQLite
                     this.Update__v600();
                 }
 
+                if (!this.IsColumn("computers", "need_update"))
+                {
+                    this.Update__v700();
+                }
+
 
             }
             catch(Exception e)
@@ -101,6 +105,28 @@ namespace BraviBex.SQLite
                 SqliteCommand command = new SqliteCommand(sqlExpression, connection);
 
                 command.Parameters.Add(new SqliteParameter("@table_name", tableName));
+
+                return Convert.ToInt32(command.ExecuteScalar().ToString()) > 0;
+
+            }
+        }
+
+        /// <summary>
+        /// Проверяет есть ли колонка в таблице
+        /// </summary>
+        private bool IsColumn(string tableName, string column)
+        {
+
+            string sqlExpression = "SELECT count(*) FROM sqlite_master WHERE type = 'table' AND name = @table_name AND sql LIKE '%' || @column || '%';";
+
+            using (var connection = new SqliteConnection(this._dataSource))
+            {
+                connection.Open();
+
+                SqliteCommand command = new SqliteCommand(sqlExpression, connection);
+
+                command.Parameters.Add(new SqliteParameter("@table_name", tableName));
+                command.Parameters.Add(new SqliteParameter("@column", column));
 
                 return Convert.ToInt32(command.ExecuteScalar().ToString()) > 0;
 
@@ -172,6 +198,18 @@ namespace BraviBex.SQLite
         {
 
             this.RunQuery("INSERT INTO properties(value, property) VALUES('false', 'InvertManualControl');");
+
+        }
+
+        /// <summary>
+        /// Update v 700 : Flags of computers: need update, connected, downloading
+        /// </summary>
+        private void Update__v700()
+        {
+
+            this.RunQuery("ALTER TABLE computers ADD COLUMN need_update BOOL DEFAULT (0);");
+            this.RunQuery("ALTER TABLE computers ADD COLUMN is_connect BOOL DEFAULT (0);");
+            this.RunQuery("ALTER TABLE computers ADD COLUMN is_download BOOL DEFAULT (0);");
 
         }
 

@@ -56,9 +56,8 @@ namespace BraviBex.Model.DB
                     command.Parameters.Add(new SqliteParameter('@' + field, GetType().GetProperty(field).GetValue(this)));
                 }
                 command.Parameters.Add(new SqliteParameter("@Id", Id));
-                // An UPDATE returns no rows, so ExecuteScalar gives null, and
-                // Convert.ToInt32(null) sets Id to 0.
-                Id = Convert.ToInt32(command.ExecuteScalar());
+                // An UPDATE returns no rows, so Id is left as it is.
+                command.ExecuteNonQuery();
             }
         }
 
@@ -76,8 +75,7 @@ namespace BraviBex.Model.DB
                     // must match a column and a property at the same time.
                     command.Parameters.Add(new SqliteParameter('@' + field, GetType().GetProperty(field).GetValue(this)));
                 }
-                // A plain INSERT returns no result set, so Id ends up as 0 unless the SQL returns
-                // one.
+                // The SQL ends with SELECT last_insert_rowid(), so Id becomes the new row's id.
                 Id = Convert.ToInt32(command.ExecuteScalar());
             }
         }
@@ -107,7 +105,7 @@ namespace BraviBex.Model.DB
             string fieldString = "(" + string.Join(",", fields) + ")";
             string valueString = "(@" + string.Join(",@", fields) + ")";
 
-            return "INSERT INTO " + _tableName + " " + fieldString + " VALUES " + valueString + ";";
+            return "INSERT INTO " + _tableName + " " + fieldString + " VALUES " + valueString + "; SELECT last_insert_rowid();";
         }
 
         private string CreateUpdateSqlExpression(List<string> fields)

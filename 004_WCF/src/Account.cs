@@ -1,0 +1,9 @@
+namespace WCF
+{
+    /// <summary>
+    /// Аккаунт подключения
+    /// </summary>
+    public class Account
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace WCF
+{
+    /// <summary>
+    /// Запуск игры
+    /// </summary>
+    public class GameLaunch
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UtilityUC
+{
+    /// <summary>
+    /// Параметры командной строки клиента (хранится в WCF.ConnectSettings)
+    /// </summary>
+    public class CommandLine
+    {
+    }
+}
