@@ -56,7 +56,7 @@ namespace INIFile
                     if (line.IndexOf('=') > 0 && Same(line.Substring(0, line.IndexOf('=')).Trim(), Key))
                     {
                         lines[i] = Key + "=" + Value;
-                        File.WriteAllLines(path, lines, Encoding.UTF8);
+                        File.WriteAllLines(path, lines, new UTF8Encoding(false));
                         return;
                     }
                     if (line.Length > 0) sectionEnd = i + 1;
@@ -68,7 +68,7 @@ namespace INIFile
                 sectionEnd = lines.Count;
             }
             lines.Insert(sectionEnd, Key + "=" + Value);
-            File.WriteAllLines(path, lines, Encoding.UTF8);
+            File.WriteAllLines(path, lines, new UTF8Encoding(false));
         }
 
         /// <summary>

@@ -1,0 +1,32 @@
+using BraviBex.SQLite;
+using INIFile.Files;
+using Microsoft.Data.Sqlite;
+using System;
+using System.IO;
+
+namespace Tests
+{
+    /// <summary>
+    /// The server's store, rg_as_base.db beside the tests, made anew once per run by DBManagerCrypt.Check
+    /// </summary>
+    static class Store
+    {
+        static Store()
+        {
+            File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "rg_as_base.db"));
+            if (!new DBManagerCrypt().Check()) throw new InvalidOperationException("Check failed");
+        }
+
+        public static void Ready() { }
+
+        public static object Scalar(string sql, string file = "rg_as_base.db")
+        {
+            var csb = new SqliteConnectionStringBuilder { DataSource = file, Password = new RentalGamesIni("").DBCryptPassword };
+            using (var connection = new SqliteConnection(csb.ToString()))
+            {
+                connection.Open();
+                return new SqliteCommand(sql, connection).ExecuteScalar();
+            }
+        }
+    }
+}

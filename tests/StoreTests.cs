@@ -1,0 +1,198 @@
+using BraviBex.Model;
+using BraviBex.SQLite;
+using EvriLin.Model;
+using Microsoft.Data.Sqlite;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace Tests
+{
+    public class StoreTests
+    {
+        class StoreInFile : DBManagerCrypt
+        {
+            public StoreInFile(string file) { _dbFileName = file; }
+        }
+
+        public StoreTests() { Store.Ready(); }
+
+        [Fact]
+        public void CheckCreatesEncryptedStoreOnceWithSeededSettings()
+        {
+            string file = Path.Combine(TestFolder.Create(), "rg_as_base.db");
+            Assert.True(new StoreInFile(file).Check());
+
+            Assert.Equal("3.4.1", Store.Scalar("PRAGMA cipher_version;", file));
+            string schema = (string)Store.Scalar("SELECT group_concat(sql, ';') FROM sqlite_master;", file);
+            Assert.Contains("CREATE TABLE properties", schema);
+            Assert.Contains("CREATE TABLE tariff_and_games", schema);
+            Assert.Contains("need_update", schema);
+            Assert.Contains("is_download", schema);
+            Assert.Equal("none", Store.Scalar("SELECT value FROM properties WHERE property = 'AdminConfirmType';", file));
+            Assert.Equal("false", Store.Scalar("SELECT value FROM properties WHERE property = 'InvertManualControl';", file));
+            long rows = (long)Store.Scalar("SELECT count(*) FROM properties;", file);
+
+            Assert.True(new StoreInFile(file).Check());
+            Assert.Equal(schema, Store.Scalar("SELECT group_concat(sql, ';') FROM sqlite_master;", file));
+            Assert.Equal(rows, Store.Scalar("SELECT count(*) FROM properties;", file));
+
+            using (var plain = new SqliteConnection("Data Source=" + file))
+            {
+                plain.Open();
+                Assert.Throws<SqliteException>(() => new SqliteCommand("SELECT count(*) FROM sqlite_master;", plain).ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void ServerSettingsAreReadAndWritten()
+        {
+            var p = new Property();
+            p.ShellHost = "http://127.0.0.1";
+            p.ShellPort = 8080;
+            p.ShellLogin = "admin";
+            p.ShellDBName = "asta";
+            p.InvertManualControl = true;
+            p.ShellPassword = "pass-word";
+            var q = new Property();
+            Assert.Equal("http://127.0.0.1", q.ShellHost);
+            Assert.Equal(8080, q.ShellPort);
+            Assert.Equal("admin", q.ShellLogin);
+            Assert.Equal("asta", q.ShellDBName);
+            Assert.Equal("mysql", q.ShellDBType);
+            Assert.True(q.InvertManualControl);
+            Assert.Equal("pass-word", q.ShellPassword);
+            Assert.NotEqual("pass-word", Store.Scalar("SELECT value FROM properties WHERE property = 'ShellPassword';"));
+
+            q.SetAdminConfirmIndex(4);
+            Assert.Equal(Property.APIType.api_langame, new Property().AdminConfirmType);
+            Assert.Equal(4, q.GetAdminConfirmIndex());
+            q.SetAdminConfirmIndex(9);
+            Assert.Equal(Property.APIType.none, new Property().AdminConfirmType);
+            q.InvertManualControl = false;
+        }
+
+        [Fact]
+        public void TariffToGameMap()
+        {
+            var map = new TariffAndGame();
+            map.AddGameToTariff("Тариф-map", "g1");
+            Assert.True(map.IsExist());
+            new TariffAndGame().AddGameToTariff("Тариф-map", "g1");
+            new TariffAndGame().AddGameToTariff("Тариф-map", "g2");
+            Assert.Equal(new[] { "g1", "g2" }, new TariffAndGameList().SelectAllGamesByTariff("Тариф-map"));
+
+            var found = new TariffAndGame();
+            found.SelectGameByTariff("Тариф-map", "g2");
+            Assert.True(found.IsExist());
+            Assert.Equal("g2", found.GameRentalId);
+
+            map.RemoveGameFromTariff("Тариф-map", "g1");
+            var gone = new TariffAndGame();
+            gone.SelectGameByTariff("Тариф-map", "g1");
+            Assert.False(gone.IsExist());
+            Assert.Equal(new[] { "g2" }, new TariffAndGameList().SelectAllGamesByTariff("Тариф-map"));
+        }
+
+        [Fact]
+        public void ComputerLifecycle()
+        {
+            string mac = "AA11" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var c = new Computer();
+            Assert.Equal("Не введены имя или Ip адресс", c.Add("", mac));
+            Assert.Equal("Компьютер добавлен.", c.Add("PC-1", mac, true));
+            Assert.Equal("Компьютер с IP (" + mac + ") уже существует.", c.Add("PC-2", mac));
+            Assert.Equal("Не найден компьютер", c.AskAccess("h", "g", "n"));
+
+            c.FindByMacAddress(mac);
+            Assert.True(c.IsExists);
+            Assert.True(c.New);
+            c.Edit("PC-renamed");
+            c.AskAccess("hash", "42", "Game");
+            Computer read = Find(mac);
+            Assert.Equal("PC-renamed", read.Name);
+            Assert.Equal(ComputerStatus.ask_game_run, read.Status);
+            Assert.Equal("hash", read.SessionId);
+
+            c.AccessComplite();
+            c.AddDisconnectTick();
+            c.AddDisconnectTick();
+            read = Find(mac);
+            Assert.Equal(ComputerStatus.game_run, read.Status);
+            Assert.False(read.New);
+            Assert.True(read.SessionStart > 0);
+            Assert.Equal(2, read.DisconnectTimer);
+            c.ClearDisconnectTick();
+            Assert.Equal(0, Find(mac).DisconnectTimer);
+
+            c.ClearSession();
+            read = Find(mac);
+            Assert.Equal(ComputerStatus.none, read.Status);
+            Assert.Equal("", read.GameId);
+
+            c.Delete(mac);
+            Assert.False(Find(mac).IsExists);
+        }
+
+        [Fact]
+        public void ComputerListUpdatesAllComputers()
+        {
+            string running = "BB11" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string asking = "BB22" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            new Computer().Add("run", running);
+            new Computer().Add("ask", asking);
+            Find(running).AccessComplite();
+            Find(asking).AskAccess("h", "1", "g");
+
+            var list = new ComputerList();
+            Assert.Contains(list.GetComputerList(), x => x.MacAddress == running);
+            Assert.Equal("run", list.GetComputer(running).Name);
+            Assert.False(list.GetComputer("unknown").IsExists);
+
+            list.ClearTimer();
+            list.ClearStatus();
+            Assert.Equal(3, Find(running).DisconnectTimer);
+            Assert.Equal(ComputerStatus.game_run, Find(running).Status);
+            Assert.Equal(ComputerStatus.none, Find(asking).Status);
+
+            list.AddFlagNeedUpdateAllComputers();
+            list.AddStatusDisconnectAllComputers();
+            Assert.Equal(1L, Store.Scalar("SELECT min(need_update) FROM computers;"));
+            Assert.Equal(0L, Store.Scalar("SELECT max(is_connect) + max(is_download) FROM computers;"));
+            Find(running).Delete(running);
+            Find(asking).Delete(asking);
+        }
+
+        [Fact]
+        public void MinuteCheckTicksRunningComputersAndClearsLostSessions()
+        {
+            string fresh = "CC11" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string lost = "CC22" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            new Computer().Add("fresh", fresh);
+            new Computer().Add("lost", lost);
+            Find(fresh).AccessComplite();
+            Computer l = Find(lost);
+            l.AccessComplite();
+            for (int i = 0; i < 6; i++) l.AddDisconnectTick();
+
+            new LocalUpdateManager();
+
+            var watch = Stopwatch.StartNew();
+            while (Find(lost).Status != ComputerStatus.none && watch.ElapsedMilliseconds < 10000) Thread.Sleep(100);
+            Assert.Equal(ComputerStatus.none, Find(lost).Status);
+            Assert.True(Find(fresh).DisconnectTimer >= 1);
+            Assert.Equal(ComputerStatus.game_run, Find(fresh).Status);
+            Find(fresh).Delete(fresh);
+            Find(lost).Delete(lost);
+        }
+
+        static Computer Find(string mac)
+        {
+            var c = new Computer();
+            c.FindByMacAddress(mac);
+            return c;
+        }
+    }
+}
