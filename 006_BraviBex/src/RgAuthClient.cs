@@ -86,6 +86,8 @@ namespace BraviBex
                     _serviceAddress
                 );
                 _service = _channelFactoryIdentification.CreateChannel();
+                // Opened here, before the timer's Reconnect and the caller's call can both try to open it
+                ((ICommunicationObject)_service).Open();
                 if(_checkConnectTimer == null)
                 {
                     _checkConnectTimer = new Timer(this.CheckConnectServer, null, 0, TIMER_DELAY_CHECK_CONNECT);

@@ -1,0 +1,175 @@
+using BraviBex;
+using BraviBex.Model;
+using EvriLin.Model;
+using INIFile.Files;
+using RestSharpRgAuthWcf;
+using System;
+using System.Diagnostics;
+using System.Security.Cryptography;
+using System.ServiceModel;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using UtilityUC;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The server hosted as RgAuthServer hosts it, on a loopback port; club PCs talk to it through RgAuthClient
+    /// </summary>
+    public class AuthServerTests : IDisposable
+    {
+        const int Port = 38331;
+        static ServiceHost host;
+        readonly LocalUpdateManager manager;
+
+        public AuthServerTests()
+        {
+            Store.Ready();
+            manager = LocalUpdateManager.getInstance();
+            manager.Token = "SERVER-TOKEN";
+            manager.IsAccessControl = true;
+            WCF.ConnectSettings.user = new User { Mac = "001122334455", Sn_proc = "CPU-ID" };
+            new Property().SetAdminConfirmIndex(0);
+            if (host == null)
+            {
+                host = new ServiceHost(typeof(ServiceRgAuth));
+                host.AddServiceEndpoint(typeof(IServiceRgAuth), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + Port + "/LocalRgAuthService");
+                Task.Run(() => host.Open()).Wait();
+            }
+        }
+
+        public void Dispose()
+        {
+            new Property().InvertManualControl = false;
+        }
+
+        static RentalGamesIni ClubIni(int port = Port)
+        {
+            var ini = new RentalGamesIni(TestFolder.Create());
+            ini.ServerIpAddress = "127.0.0.1";
+            ini.ServerPort = port;
+            return ini;
+        }
+
+        [Fact]
+        public async Task ClubPcGetsTokenFromServerAndFallsBackToStoredOne()
+        {
+            RentalGamesIni ini = ClubIni();
+            string wmic = AuthData.GetWMIC();
+            TokensServerAuth tokens = await new TokenManager(wmic, Folder(ini)).GetAuthToken();
+            Assert.Equal("SERVER-TOKEN", tokens.Token);
+            string hash = Convert.ToBase64String(MD5.Create().ComputeHash(Encoding.ASCII.GetBytes("001122334455CPU-ID")));
+            Assert.Equal("001122334455:" + hash, tokens.AuthServerPlusToken);
+            Assert.Equal("SERVER-TOKEN", StringCipherUtility.Decrypt(ini.TokenEncrypt, wmic));
+
+            // the server is not there: the stored token
+            ini.ServerPort = Port + 1;
+            tokens = await new TokenManager(wmic, Folder(ini)).GetAuthToken();
+            Assert.Equal("SERVER-TOKEN", tokens.Token);
+            Assert.Equal("", tokens.AuthServerPlusToken);
+
+            RentalGamesIni none = ClubIni(Port + 1);
+            await Assert.ThrowsAsync<TokenServerAndEncryptEmptyException>(() => new TokenManager(wmic, Folder(none)).GetAuthToken());
+            none.Token = "INI-TOKEN";
+            Assert.Equal("INI-TOKEN", (await new TokenManager(wmic, Folder(none)).GetAuthToken()).Token);
+        }
+
+        [Fact]
+        public async Task AccessRequestIsAnsweredByTheAdmin()
+        {
+            string mac = NewMac();
+            Task<bool> answer = Ask(mac, "game-1");
+            await WaitFor(() => Find(mac).Status == ComputerStatus.ask_game_run);
+            Assert.Equal("game-1", Find(mac).GameId);
+            manager.SendAccessResult(mac, true);
+            Assert.True(await answer);
+            Assert.Equal(ComputerStatus.game_run, Find(mac).Status);
+
+            string denied = NewMac();
+            answer = Ask(denied, "game-1");
+            await WaitFor(() => Find(denied).Status == ComputerStatus.ask_game_run);
+            manager.SendAccessResult(denied, false);
+            Assert.False(await answer);
+            Assert.False(Find(denied).IsExists);
+        }
+
+        [Fact]
+        public async Task ManualControlTariffAllowsAtOnceAndInvertTurnsItRound()
+        {
+            new TariffAndGame().AddGameToTariff("Ручное управление", "mapped-game");
+            manager.IsAccessControl = false;
+            Assert.True(await Ask(NewMac(), "any-game"));
+            manager.IsAccessControl = true;
+            Assert.True(await Ask(NewMac(), "mapped-game"));
+
+            new Property().InvertManualControl = true;
+            Assert.True(await Ask(NewMac(), "unmapped-game"));
+            string mac = NewMac();
+            Task<bool> answer = Ask(mac, "mapped-game");
+            await WaitFor(() => Find(mac).Status == ComputerStatus.ask_game_run);
+            manager.SendAccessResult(mac, false);
+            Assert.False(await answer);
+        }
+
+        [Fact]
+        public async Task UnansweredRequestIsDeniedAfterAMinuteWhileTheTimerKeepsTheLink()
+        {
+            string kept = NewMac();
+            var client = new RgAuthClient(ClubIni());
+            Task<bool> allowed = Ask(kept, "game-2", client);
+            await WaitFor(() => Find(kept).Status == ComputerStatus.ask_game_run);
+            manager.SendAccessResult(kept, true);
+            Assert.True(await allowed);
+            Find(kept).AddDisconnectTick();
+            Find(kept).AddDisconnectTick();
+
+            string unanswered = NewMac();
+            Assert.False(await Ask(unanswered, "game-2", milliseconds: 70000));
+            // the client's minute timer called Reconnect
+            await WaitFor(() => Find(kept).DisconnectTimer == 0);
+
+            ServerEvents.getInstance().ServerDisconnect();
+            await WaitFor(() => Find(kept).Status == ComputerStatus.none);
+        }
+
+        static Task<bool> Ask(string mac, string gameId, RgAuthClient client = null, int milliseconds = 15000)
+        {
+            var answer = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            ServerEvents.OnRequestServerAccess handler = null;
+            handler = access => { ServerEvents.getInstance().RequestServerAccess -= handler; answer.TrySetResult(access); };
+            ServerEvents.getInstance().RequestServerAccess += handler;
+            // off the test's synchronization context, as a club PC program calls it
+            _ = Task.Run(() => (client ?? new RgAuthClient(ClubIni())).AskAccessControl(mac, "PC-" + mac, gameId, "Game " + gameId, ""));
+            return Within(answer.Task, milliseconds);
+        }
+
+        static async Task<bool> Within(Task<bool> answer, int milliseconds)
+        {
+            if (await Task.WhenAny(answer, Task.Delay(milliseconds)) != answer) throw new TimeoutException("no answer");
+            return answer.Result;
+        }
+
+        static async Task WaitFor(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > 70000) throw new TimeoutException();
+                await Task.Delay(100);
+            }
+        }
+
+        static string Folder(RentalGamesIni ini) => System.IO.Path.GetDirectoryName(ini.path);
+
+        static string NewMac() => "DD" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpper();
+
+        static Computer Find(string mac)
+        {
+            var c = new Computer();
+            c.FindByMacAddress(mac);
+            return c;
+        }
+    }
+}
