@@ -6,6 +6,7 @@ using System;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using UtilityUC;
 
 namespace BraviBex
@@ -28,6 +29,8 @@ namespace BraviBex
 
             string address = "net.tcp://" + ini.ServerIpAddress + ":" + ini.ServerPort + "/LocalRgAuthService";
             ServiceHost host = new ServiceHost(typeof(ServiceRgAuth));
+            // a session for each club PC; Mono's default allows only 10 at once
+            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 1000 });
             host.AddServiceEndpoint(typeof(IServiceRgAuth), new NetTcpBinding(SecurityMode.None), address);
             host.Open();
 

@@ -3,13 +3,15 @@
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 bash "$root/scripts/setup.sh"
+bash "$root/scripts/mariadb.sh"
 export PATH="$root/stubs/wmic:$PATH"
 cd "$root"
 dotnet build RentalGames.sln -nologo -v q
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 cd "$root/tests/bin/Debug"
 set +e
-mono "$runner" Tests.dll -noshadow -xml "$root/tests/result.xml"
+rm -f "$root/tests/result.xml"
+mono "$runner" Tests.dll -noshadow -verbose -xml "$root/tests/result.xml"
 set -e
 python3 - "$root/tests/result.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET

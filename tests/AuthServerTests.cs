@@ -26,18 +26,28 @@ namespace Tests
 
         public AuthServerTests()
         {
+            manager = Hosted();
+            new Property().SetAdminConfirmIndex(0);
+        }
+
+        /// <summary>
+        /// The server's singletons set as RgAuthServer sets them, and the service hosted once
+        /// </summary>
+        internal static LocalUpdateManager Hosted()
+        {
             Store.Ready();
-            manager = LocalUpdateManager.getInstance();
+            LocalUpdateManager manager = LocalUpdateManager.getInstance();
             manager.Token = "SERVER-TOKEN";
             manager.IsAccessControl = true;
             WCF.ConnectSettings.user = new User { Mac = "001122334455", Sn_proc = "CPU-ID" };
-            new Property().SetAdminConfirmIndex(0);
             if (host == null)
             {
                 host = new ServiceHost(typeof(ServiceRgAuth));
+                host.Description.Behaviors.Add(new System.ServiceModel.Description.ServiceThrottlingBehavior { MaxConcurrentSessions = 1000 });
                 host.AddServiceEndpoint(typeof(IServiceRgAuth), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + Port + "/LocalRgAuthService");
                 Task.Run(() => host.Open()).Wait();
             }
+            return manager;
         }
 
         public void Dispose()
@@ -45,7 +55,7 @@ namespace Tests
             new Property().InvertManualControl = false;
         }
 
-        static RentalGamesIni ClubIni(int port = Port)
+        internal static RentalGamesIni ClubIni(int port = Port)
         {
             var ini = new RentalGamesIni(TestFolder.Create());
             ini.ServerIpAddress = "127.0.0.1";
@@ -134,14 +144,14 @@ namespace Tests
             await WaitFor(() => Find(kept).Status == ComputerStatus.none);
         }
 
-        static Task<bool> Ask(string mac, string gameId, RgAuthClient client = null, int milliseconds = 15000)
+        internal static Task<bool> Ask(string mac, string gameId, RgAuthClient client = null, int milliseconds = 15000, string description = "")
         {
             var answer = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             ServerEvents.OnRequestServerAccess handler = null;
             handler = access => { ServerEvents.getInstance().RequestServerAccess -= handler; answer.TrySetResult(access); };
             ServerEvents.getInstance().RequestServerAccess += handler;
             // off the test's synchronization context, as a club PC program calls it
-            _ = Task.Run(() => (client ?? new RgAuthClient(ClubIni())).AskAccessControl(mac, "PC-" + mac, gameId, "Game " + gameId, ""));
+            _ = Task.Run(() => (client ?? new RgAuthClient(ClubIni())).AskAccessControl(mac, "PC-" + mac, gameId, "Game " + gameId, description));
             return Within(answer.Task, milliseconds);
         }
 
@@ -163,9 +173,9 @@ namespace Tests
 
         static string Folder(RentalGamesIni ini) => System.IO.Path.GetDirectoryName(ini.path);
 
-        static string NewMac() => "DD" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpper();
+        internal static string NewMac() => "DD" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpper();
 
-        static Computer Find(string mac)
+        internal static Computer Find(string mac)
         {
             var c = new Computer();
             c.FindByMacAddress(mac);

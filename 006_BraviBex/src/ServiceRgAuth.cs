@@ -178,7 +178,8 @@ namespace BraviBex
 
             await Task.Delay(60000);
 
-            if (_currentComputer != null)
+            // A Reconnect after a denial leaves an empty Computer (GetComputer of an unknown MAC)
+            if (_currentComputer != null && _currentComputer.IsExists)
             {
                 Computer c = new Computer();
                 c.FindByMacAddress(_currentComputer.MacAddress);
