@@ -4,14 +4,24 @@ set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 bash "$root/scripts/setup.sh"
 bash "$root/scripts/mariadb.sh"
-export PATH="$root/stubs/wmic:$PATH"
+export PATH="$root/stubs/windows/bin:$root/stubs/wmic:$PATH"
+export WINDOWS_STATE="$root/tests/bin/Debug/windows-state"
 cd "$root"
 dotnet build RentalGames.sln -nologo -v q
-runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472"
+gcc -shared -fPIC -o "$root/tests/bin/Debug/libUser32.so" "$root/stubs/windows/User32.c"
+if [ -z "${DISPLAY:-}" ]; then
+    # SolveNex's form and its message boxes need a display
+    export DISPLAY=:9
+    (Xvfb :9 -screen 0 1280x800x24 >/dev/null 2>&1 &)
+    sleep 1
+fi
 cd "$root/tests/bin/Debug"
+# the runner beside the tests, which run in its domain: the tray form's X11 link outlives a domain unload
+cp "$runner"/* .
 set +e
 rm -f "$root/tests/result.xml"
-mono "$runner" Tests.dll -noshadow -verbose -xml "$root/tests/result.xml"
+timeout 1800 mono xunit.console.exe Tests.dll -noappdomain -verbose -xml "$root/tests/result.xml"
 set -e
 python3 - "$root/tests/result.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
