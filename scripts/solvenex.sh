@@ -16,7 +16,7 @@ if [ -z "${DISPLAY:-}" ]; then
     export DISPLAY=:7
     (Xvfb :7 -screen 0 1280x800x24 >/dev/null 2>&1 &)
     sleep 1
-    (trayer --edge bottom --align right --widthtype pixel --width 100 --heighttype pixel --height 24 >/dev/null 2>&1 &)
+    (trayer --edge top --align right --widthtype pixel --width 100 --heighttype pixel --height 24 >/dev/null 2>&1 &)
     sleep 1
 fi
 cd "$out"
