@@ -10,18 +10,15 @@ cd "$root"
 dotnet build RentalGames.sln -nologo -v q
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472"
 gcc -shared -fPIC -o "$root/tests/bin/Debug/libUser32.so" "$root/stubs/windows/User32.c"
-if [ -z "${DISPLAY:-}" ]; then
-    # SolveNex's form and its message boxes need a display
-    export DISPLAY=:9
-    (Xvfb :9 -screen 0 1280x800x24 >/dev/null 2>&1 &)
-    sleep 1
-fi
 cd "$root/tests/bin/Debug"
 # the runner beside the tests, which run in its domain: the tray form's X11 link outlives a domain unload
 cp "$runner"/* .
 set +e
 rm -f "$root/tests/result.xml"
-timeout 1800 mono xunit.console.exe Tests.dll -noappdomain -verbose -xml "$root/tests/result.xml"
+run=(mono xunit.console.exe Tests.dll -noappdomain -verbose -xml "$root/tests/result.xml")
+# SolveNex's form and its message boxes need a display
+[ -n "${DISPLAY:-}" ] || run=(xvfb-run -a -s "-screen 0 1280x800x24" "${run[@]}")
+timeout 1800 "${run[@]}"
 set -e
 python3 - "$root/tests/result.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
