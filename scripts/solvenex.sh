@@ -10,7 +10,7 @@ dotnet build "$root/003_SolveNex/SolveNex.csproj" -nologo -v q
 out="$root/003_SolveNex/bin/Debug"
 gcc -shared -fPIC -o "$out/libUser32.so" "$root/stubs/windows/User32.c"
 mkdir -p "$out/profiles"
-export PATH="$root/stubs/windows/bin:$root/stubs/wmic:$PATH"
+export PATH="$root/stubs/windows/programs:$root/stubs/wmic:$PATH"
 export WINDOWS_STATE="${WINDOWS_STATE:-/tmp/windows-state}"
 if [ -z "${DISPLAY:-}" ]; then
     export DISPLAY=:7

@@ -4,7 +4,7 @@ set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 bash "$root/scripts/setup.sh"
 bash "$root/scripts/mariadb.sh"
-export PATH="$root/stubs/windows/bin:$root/stubs/wmic:$PATH"
+export PATH="$root/stubs/windows/programs:$root/stubs/wmic:$PATH"
 export WINDOWS_STATE="$root/tests/bin/Debug/windows-state"
 cd "$root"
 dotnet build RentalGames.sln -nologo -v q

@@ -1,6 +1,6 @@
 /* Stand-in for the parts of Windows' User32.dll that SolveNex imports, for Mono on Linux
  * (Mono loads it as libUser32.so). The "machine" is a state file of key=value lines
- * (WINDOWS_STATE, else /tmp/windows-state), shared with the stand-in programs in bin/:
+ * (WINDOWS_STATE, else /tmp/windows-state), shared with the stand-in programs in programs/:
  * width, height, bits, refresh, dpi, mouse_speed, monitor, windows (top-level titles joined by |).
  * Build: gcc -shared -fPIC -o libUser32.so User32.c */
 #include <stdint.h>
