@@ -91,18 +91,18 @@ namespace Tests
         {
             string mac = NewMac();
             Task<bool> answer = Ask(mac, "game-1");
-            await WaitFor(() => Find(mac).Status == ComputerStatus.ask_game_run);
-            Assert.Equal("game-1", Find(mac).GameId);
+            await WaitFor(() => Store.Find(mac).Status == ComputerStatus.ask_game_run);
+            Assert.Equal("game-1", Store.Find(mac).GameId);
             manager.SendAccessResult(mac, true);
             Assert.True(await answer);
-            Assert.Equal(ComputerStatus.game_run, Find(mac).Status);
+            Assert.Equal(ComputerStatus.game_run, Store.Find(mac).Status);
 
             string denied = NewMac();
             answer = Ask(denied, "game-1");
-            await WaitFor(() => Find(denied).Status == ComputerStatus.ask_game_run);
+            await WaitFor(() => Store.Find(denied).Status == ComputerStatus.ask_game_run);
             manager.SendAccessResult(denied, false);
             Assert.False(await answer);
-            Assert.False(Find(denied).IsExists);
+            Assert.False(Store.Find(denied).IsExists);
         }
 
         [Fact]
@@ -118,7 +118,7 @@ namespace Tests
             Assert.True(await Ask(NewMac(), "unmapped-game"));
             string mac = NewMac();
             Task<bool> answer = Ask(mac, "mapped-game");
-            await WaitFor(() => Find(mac).Status == ComputerStatus.ask_game_run);
+            await WaitFor(() => Store.Find(mac).Status == ComputerStatus.ask_game_run);
             manager.SendAccessResult(mac, false);
             Assert.False(await answer);
         }
@@ -129,19 +129,19 @@ namespace Tests
             string kept = NewMac();
             var client = new RgAuthClient(ClubIni());
             Task<bool> allowed = Ask(kept, "game-2", client);
-            await WaitFor(() => Find(kept).Status == ComputerStatus.ask_game_run);
+            await WaitFor(() => Store.Find(kept).Status == ComputerStatus.ask_game_run);
             manager.SendAccessResult(kept, true);
             Assert.True(await allowed);
-            Find(kept).AddDisconnectTick();
-            Find(kept).AddDisconnectTick();
+            Store.Find(kept).AddDisconnectTick();
+            Store.Find(kept).AddDisconnectTick();
 
             string unanswered = NewMac();
             Assert.False(await Ask(unanswered, "game-2", milliseconds: 70000));
             // the client's minute timer called Reconnect
-            await WaitFor(() => Find(kept).DisconnectTimer == 0);
+            await WaitFor(() => Store.Find(kept).DisconnectTimer == 0);
 
             ServerEvents.getInstance().ServerDisconnect();
-            await WaitFor(() => Find(kept).Status == ComputerStatus.none);
+            await WaitFor(() => Store.Find(kept).Status == ComputerStatus.none);
         }
 
         internal static Task<bool> Ask(string mac, string gameId, RgAuthClient client = null, int milliseconds = 15000, string description = "")
@@ -175,11 +175,5 @@ namespace Tests
 
         internal static string NewMac() => "DD" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpper();
 
-        internal static Computer Find(string mac)
-        {
-            var c = new Computer();
-            c.FindByMacAddress(mac);
-            return c;
-        }
     }
 }

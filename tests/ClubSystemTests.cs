@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -30,11 +28,7 @@ namespace Tests
         {
             string folder = Path.Combine(ClubUserTests.Root, "stubs", name);
             servers.Add(Process.Start(new ProcessStartInfo("python3", $"{folder}/server.py {port} {access} {folder}/data.json") { UseShellExecute = false }));
-            for (int i = 0; i < 100; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) return; }
-                catch (SocketException) { Thread.Sleep(100); }
-            }
+            TestFolder.WaitForPort(port, true);
         }
 
         public void Dispose()

@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -82,23 +81,13 @@ namespace Tests
         static void StartAgent(string command)
         {
             Process.Start(new ProcessStartInfo("bash", "-c \"" + command + " >/dev/null 2>&1 &\"") { UseShellExecute = false }).WaitForExit();
-            WaitForAgent(true);
+            TestFolder.WaitForPort(2556, true);
         }
 
         static void StopAgent()
         {
             Process.Start(new ProcessStartInfo("pkill", "-f " + Path.Combine(AgentFolder, "agent.py")) { UseShellExecute = false }).WaitForExit();
-            WaitForAgent(false);
-        }
-
-        static void WaitForAgent(bool up)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", 2556)) if (up) return; }
-                catch (SocketException) { if (!up) return; }
-                Thread.Sleep(100);
-            }
+            TestFolder.WaitForPort(2556, false);
         }
     }
 }

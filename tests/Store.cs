@@ -1,3 +1,4 @@
+using BraviBex.Model;
 using BraviBex.SQLite;
 using INIFile.Files;
 using Microsoft.Data.Sqlite;
@@ -18,6 +19,13 @@ namespace Tests
         }
 
         public static void Ready() { }
+
+        public static Computer Find(string mac)
+        {
+            var c = new Computer();
+            c.FindByMacAddress(mac);
+            return c;
+        }
 
         public static object Scalar(string sql, string file = "rg_as_base.db")
         {

@@ -111,7 +111,7 @@ namespace Tests
             Assert.True(c.New);
             c.Edit("PC-renamed");
             c.AskAccess("hash", "42", "Game");
-            Computer read = Find(mac);
+            Computer read = Store.Find(mac);
             Assert.Equal("PC-renamed", read.Name);
             Assert.Equal(ComputerStatus.ask_game_run, read.Status);
             Assert.Equal("hash", read.SessionId);
@@ -119,21 +119,21 @@ namespace Tests
             c.AccessComplite();
             c.AddDisconnectTick();
             c.AddDisconnectTick();
-            read = Find(mac);
+            read = Store.Find(mac);
             Assert.Equal(ComputerStatus.game_run, read.Status);
             Assert.False(read.New);
             Assert.True(read.SessionStart > 0);
             Assert.Equal(2, read.DisconnectTimer);
             c.ClearDisconnectTick();
-            Assert.Equal(0, Find(mac).DisconnectTimer);
+            Assert.Equal(0, Store.Find(mac).DisconnectTimer);
 
             c.ClearSession();
-            read = Find(mac);
+            read = Store.Find(mac);
             Assert.Equal(ComputerStatus.none, read.Status);
             Assert.Equal("", read.GameId);
 
             c.Delete(mac);
-            Assert.False(Find(mac).IsExists);
+            Assert.False(Store.Find(mac).IsExists);
         }
 
         [Fact]
@@ -143,8 +143,8 @@ namespace Tests
             string asking = "BB22" + Guid.NewGuid().ToString("N").Substring(0, 8);
             new Computer().Add("run", running);
             new Computer().Add("ask", asking);
-            Find(running).AccessComplite();
-            Find(asking).AskAccess("h", "1", "g");
+            Store.Find(running).AccessComplite();
+            Store.Find(asking).AskAccess("h", "1", "g");
 
             var list = new ComputerList();
             Assert.Contains(list.GetComputerList(), x => x.MacAddress == running);
@@ -153,16 +153,16 @@ namespace Tests
 
             list.ClearTimer();
             list.ClearStatus();
-            Assert.Equal(3, Find(running).DisconnectTimer);
-            Assert.Equal(ComputerStatus.game_run, Find(running).Status);
-            Assert.Equal(ComputerStatus.none, Find(asking).Status);
+            Assert.Equal(3, Store.Find(running).DisconnectTimer);
+            Assert.Equal(ComputerStatus.game_run, Store.Find(running).Status);
+            Assert.Equal(ComputerStatus.none, Store.Find(asking).Status);
 
             list.AddFlagNeedUpdateAllComputers();
             list.AddStatusDisconnectAllComputers();
             Assert.Equal(1L, Store.Scalar("SELECT min(need_update) FROM computers;"));
             Assert.Equal(0L, Store.Scalar("SELECT max(is_connect) + max(is_download) FROM computers;"));
-            Find(running).Delete(running);
-            Find(asking).Delete(asking);
+            Store.Find(running).Delete(running);
+            Store.Find(asking).Delete(asking);
         }
 
         [Fact]
@@ -172,27 +172,21 @@ namespace Tests
             string lost = "CC22" + Guid.NewGuid().ToString("N").Substring(0, 8);
             new Computer().Add("fresh", fresh);
             new Computer().Add("lost", lost);
-            Find(fresh).AccessComplite();
-            Computer l = Find(lost);
+            Store.Find(fresh).AccessComplite();
+            Computer l = Store.Find(lost);
             l.AccessComplite();
             for (int i = 0; i < 6; i++) l.AddDisconnectTick();
 
             new LocalUpdateManager();
 
             var watch = Stopwatch.StartNew();
-            while (Find(lost).Status != ComputerStatus.none && watch.ElapsedMilliseconds < 10000) Thread.Sleep(100);
-            Assert.Equal(ComputerStatus.none, Find(lost).Status);
-            Assert.True(Find(fresh).DisconnectTimer >= 1);
-            Assert.Equal(ComputerStatus.game_run, Find(fresh).Status);
-            Find(fresh).Delete(fresh);
-            Find(lost).Delete(lost);
+            while (Store.Find(lost).Status != ComputerStatus.none && watch.ElapsedMilliseconds < 10000) Thread.Sleep(100);
+            Assert.Equal(ComputerStatus.none, Store.Find(lost).Status);
+            Assert.True(Store.Find(fresh).DisconnectTimer >= 1);
+            Assert.Equal(ComputerStatus.game_run, Store.Find(fresh).Status);
+            Store.Find(fresh).Delete(fresh);
+            Store.Find(lost).Delete(lost);
         }
 
-        static Computer Find(string mac)
-        {
-            var c = new Computer();
-            c.FindByMacAddress(mac);
-            return c;
-        }
     }
 }

@@ -29,7 +29,7 @@ namespace INIFile
                 string line = raw.Trim();
                 if (line.StartsWith("[") && line.EndsWith("]"))
                     section = line.Substring(1, line.Length - 2).Trim();
-                else if (Same(section, Section) && line.IndexOf('=') > 0 && Same(line.Substring(0, line.IndexOf('=')).Trim(), Key))
+                else if (Same(section, Section) && IsKey(line, Key))
                     return line.Substring(line.IndexOf('=') + 1).Trim();
             }
             return "";
@@ -53,7 +53,7 @@ namespace INIFile
                 }
                 else if (Same(section, Section))
                 {
-                    if (line.IndexOf('=') > 0 && Same(line.Substring(0, line.IndexOf('=')).Trim(), Key))
+                    if (IsKey(line, Key))
                     {
                         lines[i] = Key + "=" + Value;
                         File.WriteAllLines(path, lines, new UTF8Encoding(false));
@@ -89,6 +89,8 @@ namespace INIFile
         {
             return int.TryParse(s, out int number) ? number : @default;
         }
+
+        private static bool IsKey(string line, string key) => line.IndexOf('=') > 0 && Same(line.Substring(0, line.IndexOf('=')).Trim(), key);
 
         private static bool Same(string a, string b) => a != null && string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
     }
