@@ -1,4 +1,5 @@
 using BraviBex.Model;
+using BraviBex.Model.DB;
 using BraviBex.SQLite;
 using EvriLin.Model;
 using Microsoft.Data.Sqlite;
@@ -25,7 +26,7 @@ namespace Tests
             string file = Path.Combine(TestFolder.Create(), "rg_as_base.db");
             Assert.True(new StoreInFile(file).Check());
 
-            Assert.Equal("3.4.1", Store.Scalar("PRAGMA cipher_version;", file));
+            Assert.Equal("4.5.5 community", Store.Scalar("PRAGMA cipher_version;", file));
             string schema = (string)Store.Scalar("SELECT group_concat(sql, ';') FROM sqlite_master;", file);
             Assert.Contains("CREATE TABLE properties", schema);
             Assert.Contains("CREATE TABLE tariff_and_games", schema);
@@ -44,6 +45,32 @@ namespace Tests
                 plain.Open();
                 Assert.Throws<SqliteException>(() => new SqliteCommand("SELECT count(*) FROM sqlite_master;", plain).ExecuteScalar());
             }
+        }
+
+        [Fact]
+        public void PlainDatabaseIsMadeOnceWithItsVersionInTheStore()
+        {
+            File.Delete("evrilin_base.db");
+            new DBManager().Check();
+
+            object Plain(string sql)
+            {
+                using (var connection = new SqliteConnection("Data Source=evrilin_base.db"))
+                {
+                    connection.Open();
+                    return new SqliteCommand(sql, connection).ExecuteScalar();
+                }
+            }
+            string schema = (string)Plain("SELECT group_concat(sql, ';') FROM sqlite_master;");
+            Assert.Contains("CREATE TABLE computers", schema);
+            Assert.Equal("none", Plain("SELECT value FROM properties WHERE property = 'AdminConfirmType';"));
+            Assert.Equal("", Plain("SELECT value FROM properties WHERE property = 'TariffBaseCryptPassword';"));
+            Assert.Equal(501, new EvriLin.Model.Property().BdVersion);
+            long rows = (long)Plain("SELECT count(*) FROM properties;");
+
+            new DBManager().Check();
+            Assert.Equal(rows, Plain("SELECT count(*) FROM properties;"));
+            Assert.Equal(schema, Plain("SELECT group_concat(sql, ';') FROM sqlite_master;"));
         }
 
         [Fact]

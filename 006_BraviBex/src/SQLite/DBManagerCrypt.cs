@@ -165,12 +165,12 @@ namespace BraviBex.SQLite
         }
 
         /// <summary>
-        /// Update v 300 : Create computers table (new defaults to 0: SQLCipher 3.4 does not read the word false)
+        /// Update v 300 : Create computers table
         /// </summary>
         private void Update__v300()
         {
 
-            this.RunQuery("CREATE TABLE computers (id INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL, name CHAR (100) NOT NULL, mac CHAR (20) NOT NULL UNIQUE, status CHAR (15) DEFAULT none, game_id TEXT, game_name TEXT, session_id TEXT, session_start INTEGER DEFAULT (0) NOT NULL, disconnect_timer INTEGER DEFAULT (0) NOT NULL, new BOOL DEFAULT (0));");
+            this.RunQuery("CREATE TABLE computers (id INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL, name CHAR (100) NOT NULL, mac CHAR (20) NOT NULL UNIQUE, status CHAR (15) DEFAULT none, game_id TEXT, game_name TEXT, session_id TEXT, session_start INTEGER DEFAULT (0) NOT NULL, disconnect_timer INTEGER DEFAULT (0) NOT NULL, new BOOL DEFAULT (false));");
 
         }
 
