@@ -77,7 +77,10 @@ namespace Tests
         {
             var lines = File.Exists(State) ? File.ReadAllLines(State).Where(l => !l.StartsWith(key + "=")).ToList() : new System.Collections.Generic.List<string>();
             lines.Add(key + "=" + value);
-            File.WriteAllLines(State, lines);
+            // renamed over the state, as libUser32.so and the programs write it
+            File.WriteAllLines(State + ".test", lines);
+            if (File.Exists(State)) File.Replace(State + ".test", State, null);
+            else File.Move(State + ".test", State);
         }
     }
 
@@ -92,6 +95,17 @@ namespace Tests
             var watch = Stopwatch.StartNew();
             while (!condition() && watch.ElapsedMilliseconds < 20000) Thread.Sleep(200);
             Assert.True(condition());
+        }
+
+        /// <summary>
+        /// The form has loaded the new user's profile into the state before the test writes to it
+        /// </summary>
+        static void SwitchUser(string user)
+        {
+            string log = AddLog.GetLogPath();
+            int from = File.Exists(log) ? File.ReadAllText(log).Length : 0;
+            TrayProgram.SetUser(user);
+            WaitFor(() => File.ReadAllText(log).Substring(from).Contains("LoadImportProfiles-ok " + user));
         }
 
         [Fact]
@@ -121,8 +135,7 @@ namespace Tests
         [Fact]
         public void ClosedNvidiaPanelSavesTheUsersSettings()
         {
-            TrayProgram.SetUser("petya");
-            WaitFor(() => FormForTray.currentUser == "petya");
+            SwitchUser("petya");
             Windows.Set("windows", "Панель управления NVIDIA");
             Thread.Sleep(4000);
             Windows.Set("mouse_speed", "12");
@@ -139,8 +152,7 @@ namespace Tests
         [Fact]
         public void MouseMenuShowsSliderThatSetsAndSavesTheSpeed()
         {
-            TrayProgram.SetUser("mouse-user");
-            WaitFor(() => FormForTray.currentUser == "mouse-user");
+            SwitchUser("mouse-user");
             Windows.Set("mouse_speed", "9");
             tray.Call("настройкиМышкиToolStripMenuItem_Click", null, EventArgs.Empty);
             TrackBar slider = tray.Control<TrackBar>("trackBar1");

@@ -7,10 +7,12 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 #define KEYS 16
-static char keys[KEYS][32], values[KEYS][512];
-static int count;
+/* one copy a thread: the tray form calls in from its UI thread and its background loop at once */
+static __thread char keys[KEYS][32], values[KEYS][512];
+static __thread int count;
 
 static const char *state_path(void) {
     const char *p = getenv("WINDOWS_STATE");
@@ -50,10 +52,14 @@ static const char *get(const char *key) {
 static void put(const char *key, const char *value) {
     load();
     for (int i = 0; i < count; i++) if (!strcmp(keys[i], key)) snprintf(values[i], sizeof values[0], "%s", value);
-    FILE *f = fopen(state_path(), "w");
+    /* written beside, then renamed over, so a reader never sees half a file */
+    char tmp[600];
+    snprintf(tmp, sizeof tmp, "%s.%d.%p", state_path(), (int)getpid(), (void *)&count);
+    FILE *f = fopen(tmp, "w");
     if (!f) return;
     for (int i = 0; i < count; i++) fprintf(f, "%s=%s\n", keys[i], values[i]);
     fclose(f);
+    rename(tmp, state_path());
 }
 
 /* UTF-8 text into a UTF-16 buffer of max units (BMP only); returns the units written */
@@ -115,8 +121,9 @@ typedef int (*WNDENUMPROC)(intptr_t hwnd, intptr_t lparam);
 static int window_title(intptr_t hwnd, char *title, size_t size) {
     char all[512];
     snprintf(all, sizeof all, "%s", get("windows"));
+    char *rest;
     intptr_t n = 1;
-    for (char *part = strtok(all, "|"); part; part = strtok(NULL, "|"), n++)
+    for (char *part = strtok_r(all, "|", &rest); part; part = strtok_r(NULL, "|", &rest), n++)
         if (n == hwnd) { snprintf(title, size, "%s", part); return 1; }
     return 0;
 }
