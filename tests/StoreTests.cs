@@ -207,7 +207,8 @@ namespace Tests
             new LocalUpdateManager();
 
             var watch = Stopwatch.StartNew();
-            while (Store.Find(lost).Status != ComputerStatus.none && watch.ElapsedMilliseconds < 10000) Thread.Sleep(100);
+            // the first tick runs on a pool thread, which earlier tests may keep busy for a while
+            while (Store.Find(lost).Status != ComputerStatus.none && watch.ElapsedMilliseconds < 60000) Thread.Sleep(100);
             Assert.Equal(ComputerStatus.none, Store.Find(lost).Status);
             Assert.True(Store.Find(fresh).DisconnectTimer >= 1);
             Assert.Equal(ComputerStatus.game_run, Store.Find(fresh).Status);

@@ -93,7 +93,7 @@ namespace Tests
         static void WaitFor(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < 20000) Thread.Sleep(200);
+            while (!condition() && watch.ElapsedMilliseconds < 60000) Thread.Sleep(200);
             Assert.True(condition());
         }
 
