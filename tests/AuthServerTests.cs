@@ -89,7 +89,7 @@ namespace Tests
         [Fact]
         public async Task AccessRequestIsAnsweredByTheAdmin()
         {
-            string mac = NewMac();
+            string mac = Store.NewMac();
             Task<bool> answer = Ask(mac, "game-1");
             await WaitFor(() => Store.Find(mac).Status == ComputerStatus.ask_game_run);
             Assert.Equal("game-1", Store.Find(mac).GameId);
@@ -97,7 +97,7 @@ namespace Tests
             Assert.True(await answer);
             Assert.Equal(ComputerStatus.game_run, Store.Find(mac).Status);
 
-            string denied = NewMac();
+            string denied = Store.NewMac();
             answer = Ask(denied, "game-1");
             await WaitFor(() => Store.Find(denied).Status == ComputerStatus.ask_game_run);
             manager.SendAccessResult(denied, false);
@@ -110,13 +110,13 @@ namespace Tests
         {
             new TariffAndGame().AddGameToTariff("Ручное управление", "mapped-game");
             manager.IsAccessControl = false;
-            Assert.True(await Ask(NewMac(), "any-game"));
+            Assert.True(await Ask(Store.NewMac(), "any-game"));
             manager.IsAccessControl = true;
-            Assert.True(await Ask(NewMac(), "mapped-game"));
+            Assert.True(await Ask(Store.NewMac(), "mapped-game"));
 
             new Property().InvertManualControl = true;
-            Assert.True(await Ask(NewMac(), "unmapped-game"));
-            string mac = NewMac();
+            Assert.True(await Ask(Store.NewMac(), "unmapped-game"));
+            string mac = Store.NewMac();
             Task<bool> answer = Ask(mac, "mapped-game");
             await WaitFor(() => Store.Find(mac).Status == ComputerStatus.ask_game_run);
             manager.SendAccessResult(mac, false);
@@ -126,7 +126,7 @@ namespace Tests
         [Fact]
         public async Task UnansweredRequestIsDeniedAfterAMinuteWhileTheTimerKeepsTheLink()
         {
-            string kept = NewMac();
+            string kept = Store.NewMac();
             var client = new RgAuthClient(ClubIni());
             Task<bool> allowed = Ask(kept, "game-2", client);
             await WaitFor(() => Store.Find(kept).Status == ComputerStatus.ask_game_run);
@@ -135,7 +135,7 @@ namespace Tests
             Store.Find(kept).AddDisconnectTick();
             Store.Find(kept).AddDisconnectTick();
 
-            string unanswered = NewMac();
+            string unanswered = Store.NewMac();
             Assert.False(await Ask(unanswered, "game-2", milliseconds: 70000));
             // the client's minute timer called Reconnect
             await WaitFor(() => Store.Find(kept).DisconnectTimer == 0);
@@ -173,7 +173,6 @@ namespace Tests
 
         static string Folder(RentalGamesIni ini) => System.IO.Path.GetDirectoryName(ini.path);
 
-        internal static string NewMac() => "DD" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpper();
 
     }
 }

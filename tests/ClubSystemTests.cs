@@ -119,8 +119,8 @@ namespace Tests
             Assert.False(await AuthServerTests.Ask("AABBCC001102", "night-game"));
 
             Use(Property.APIType.api_langame);
-            Assert.True(await AuthServerTests.Ask(AuthServerTests.NewMac(), "night-game", description: "650:1150"));
-            Assert.False(await AuthServerTests.Ask(AuthServerTests.NewMac(), "night-game", description: "501:1001"));
+            Assert.True(await AuthServerTests.Ask(Store.NewMac(), "night-game", description: "650:1150"));
+            Assert.False(await AuthServerTests.Ask(Store.NewMac(), "night-game", description: "501:1001"));
 
             Use(Property.APIType.api_asta);
             Assert.True(await AuthServerTests.Ask("AABBCC002201", "night-game"));

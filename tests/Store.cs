@@ -27,9 +27,17 @@ namespace Tests
             return c;
         }
 
-        public static object Scalar(string sql, string file = "rg_as_base.db")
+        /// <summary>
+        /// A MAC address no other test uses
+        /// </summary>
+        public static string NewMac() => "DD" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpper();
+
+        /// <summary>
+        /// First value of a query; password null is the store's own, "" opens the file as plain SQLite
+        /// </summary>
+        public static object Scalar(string sql, string file = "rg_as_base.db", string password = null)
         {
-            var csb = new SqliteConnectionStringBuilder { DataSource = file, Password = new RentalGamesIni("").DBCryptPassword };
+            var csb = new SqliteConnectionStringBuilder { DataSource = file, Password = password ?? new RentalGamesIni("").DBCryptPassword };
             using (var connection = new SqliteConnection(csb.ToString()))
             {
                 connection.Open();

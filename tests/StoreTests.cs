@@ -40,11 +40,7 @@ namespace Tests
             Assert.Equal(schema, Store.Scalar("SELECT group_concat(sql, ';') FROM sqlite_master;", file));
             Assert.Equal(rows, Store.Scalar("SELECT count(*) FROM properties;", file));
 
-            using (var plain = new SqliteConnection("Data Source=" + file))
-            {
-                plain.Open();
-                Assert.Throws<SqliteException>(() => new SqliteCommand("SELECT count(*) FROM sqlite_master;", plain).ExecuteScalar());
-            }
+            Assert.Throws<SqliteException>(() => Store.Scalar("SELECT count(*) FROM sqlite_master;", file, ""));
         }
 
         [Fact]
@@ -52,15 +48,7 @@ namespace Tests
         {
             File.Delete("evrilin_base.db");
             new DBManager().Check();
-
-            object Plain(string sql)
-            {
-                using (var connection = new SqliteConnection("Data Source=evrilin_base.db"))
-                {
-                    connection.Open();
-                    return new SqliteCommand(sql, connection).ExecuteScalar();
-                }
-            }
+            object Plain(string sql) => Store.Scalar(sql, "evrilin_base.db", "");
             string schema = (string)Plain("SELECT group_concat(sql, ';') FROM sqlite_master;");
             Assert.Contains("CREATE TABLE computers", schema);
             Assert.Equal("none", Plain("SELECT value FROM properties WHERE property = 'AdminConfirmType';"));
@@ -126,7 +114,7 @@ namespace Tests
         [Fact]
         public void ComputerLifecycle()
         {
-            string mac = "AA11" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string mac = Store.NewMac();
             var c = new Computer();
             Assert.Equal("Не введены имя или Ip адресс", c.Add("", mac));
             Assert.Equal("Компьютер добавлен.", c.Add("PC-1", mac, true));
@@ -166,8 +154,8 @@ namespace Tests
         [Fact]
         public void ComputerListUpdatesAllComputers()
         {
-            string running = "BB11" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string asking = "BB22" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string running = Store.NewMac();
+            string asking = Store.NewMac();
             new Computer().Add("run", running);
             new Computer().Add("ask", asking);
             Store.Find(running).AccessComplite();
@@ -195,8 +183,8 @@ namespace Tests
         [Fact]
         public void MinuteCheckTicksRunningComputersAndClearsLostSessions()
         {
-            string fresh = "CC11" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string lost = "CC22" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string fresh = Store.NewMac();
+            string lost = Store.NewMac();
             new Computer().Add("fresh", fresh);
             new Computer().Add("lost", lost);
             Store.Find(fresh).AccessComplite();
