@@ -2,9 +2,11 @@ using BraviBex;
 using BraviBex.Model;
 using EvriLin.Model;
 using INIFile.Files;
+using MyLog;
 using RestSharpRgAuthWcf;
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Text;
@@ -103,6 +105,40 @@ namespace Tests
             manager.SendAccessResult(denied, false);
             Assert.False(await answer);
             Assert.False(Store.Find(denied).IsExists);
+
+            // a request asked twice on one session is answered once
+            var answers = new Answers();
+            string twice = Store.NewMac();
+            IServiceRgAuth channel = await Task.Run(() =>
+            {
+                IServiceRgAuth c = new DuplexChannelFactory<IServiceRgAuth>(new InstanceContext(answers), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + Port + "/LocalRgAuthService").CreateChannel();
+                ((ICommunicationObject)c).Open();
+                c.AskAccessControl(twice, "PC", "game-1", "Game", "");
+                c.AskAccessControl(twice, "PC", "game-1", "Game", "");
+                // a two-way call on the session comes back after both one-way requests
+                c.GetAuthToken();
+                return c;
+            });
+            await WaitFor(() => Store.Find(twice).Status == ComputerStatus.ask_game_run);
+            manager.SendAccessResult(twice, true);
+            await WaitFor(() => answers.Count > 0);
+            await Task.Delay(1000);
+            Assert.Equal(1, answers.Count);
+            ((ICommunicationObject)channel).Abort();
+
+            // the server is not there: the client's failed call is logged
+            string log = AddLog.GetLogPath();
+            int from = File.ReadAllText(log).Length;
+            await new RgAuthClient(ClubIni(Port + 1)).AskAccessControl(Store.NewMac(), "PC", "game-1", "Game", "");
+            Assert.Contains("->AskAccessControl Exeption: Connect", File.ReadAllText(log).Substring(from));
+        }
+
+        class Answers : IServiceRgAuthCallback
+        {
+            public int Count;
+            public void RequestAccessControl(bool access, string clientHash = "") => Interlocked.Increment(ref Count);
+            public void AwaitAccessControl() { }
+            public ComputerState GetComputerState() => new ComputerState();
         }
 
         [Fact]

@@ -91,6 +91,7 @@ namespace Tests
             Assert.Equal(new[] { "1" }, await langame.GetProductListUser("", "650:1150"));
             Assert.Equal(new[] { "2" }, await langame.GetProductListUser("", "501:1001"));
             Assert.Empty(await langame.GetProductListUser("", "650:1001"));
+            Assert.Empty(await langame.GetProductListUser("", "650"));
 
             CommandsAPI asta = Use(Property.APIType.api_asta);
             Assert.Equal(new[] { "Пакет Ночь" }, await asta.GetProductListUser("AABBCC002201", ""));

@@ -47,7 +47,7 @@ namespace Tests
             ini.IniWriteValue("authorization", "auth_server_port", "-5");
             ini.IniWriteValue("display", "timer_account_select", "abc");
             Assert.Equal("ru", ini.Language);
-            Assert.False(ini.IsEncryptToken);
+            Assert.True(ini.IsEncryptToken);
             Assert.Equal(3833, ini.ServerPort);
             Assert.Equal(3000, ini.TimerAccountSelect);
             Assert.Equal("de", ini.IniReadValue("display", "language"));

@@ -97,7 +97,8 @@ namespace Tests
             Assert.True(map.IsExist());
             new TariffAndGame().AddGameToTariff("Тариф-map", "g1");
             new TariffAndGame().AddGameToTariff("Тариф-map", "g2");
-            Assert.Equal(new[] { "g1", "g2" }, new TariffAndGameList().SelectAllGamesByTariff("Тариф-map"));
+            var list = new TariffAndGameList();
+            Assert.Equal(new[] { "g1", "g2" }, list.SelectAllGamesByTariff("Тариф-map"));
 
             var found = new TariffAndGame();
             found.SelectGameByTariff("Тариф-map", "g2");
@@ -108,7 +109,7 @@ namespace Tests
             var gone = new TariffAndGame();
             gone.SelectGameByTariff("Тариф-map", "g1");
             Assert.False(gone.IsExist());
-            Assert.Equal(new[] { "g2" }, new TariffAndGameList().SelectAllGamesByTariff("Тариф-map"));
+            Assert.Equal(new[] { "g2" }, list.SelectAllGamesByTariff("Тариф-map"));
         }
 
         [Fact]

@@ -49,11 +49,11 @@ namespace Tests
 
         public void Dispose()
         {
+            // the form closes on the program's exit and Application.Run returns
             Call("ExitProgramm");
-            // the form cancels every closing; the tray program ends with its process
-            Form.Invoke(new Action(() => { Form.Dispose(); Application.ExitThread(); }));
-            ui.Join(10000);
+            bool ended = ui.Join(10000);
             SetUser(null);
+            Assert.True(ended);
         }
 
         public static void SetUser(string user)
@@ -161,7 +161,13 @@ namespace Tests
             tray.Form.Invoke(new Action(() => slider.Value = 15));
             tray.Call("trackBar1_Scroll", null, EventArgs.Empty);
             WaitFor(() => Windows.Get("mouse_speed") == "15");
-            tray.Call("FormForTray_FormClosing", null, new FormClosingEventArgs(CloseReason.UserClosing, false));
+            var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+            tray.Call("FormForTray_FormClosing", null, closing);
+            Assert.True(closing.Cancel);
+            // log-off or shutdown closes it
+            closing = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+            tray.Call("FormForTray_FormClosing", null, closing);
+            Assert.False(closing.Cancel);
             string speed = Path.Combine(tray.Profiles, "mouse-user", "speed.json");
             WaitFor(() => File.Exists(speed) && File.ReadAllText(speed) == "{\"speed\":15}");
         }

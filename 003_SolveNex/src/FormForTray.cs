@@ -196,7 +196,7 @@ namespace SolveNex
         }
         async Task<string> StartProcess(string fileName, string arguments)
         {
-            Process _p = new Process
+            using (Process _p = new Process
             {
                 StartInfo =
                 {
@@ -207,11 +207,13 @@ namespace SolveNex
                     FileName = fileName,
                     Arguments = arguments
                 }
-            };
-            _p.Start();
-            string result = _p.StandardOutput.ReadToEnd();
-            _p.WaitForExit();
-            return await Task.FromResult(result);
+            })
+            {
+                _p.Start();
+                string result = _p.StandardOutput.ReadToEnd();
+                _p.WaitForExit();
+                return await Task.FromResult(result);
+            }
         }
         void GetCommandLine()
         {
@@ -287,7 +289,7 @@ namespace SolveNex
             {
                 if (File.Exists(global_variable))
                 {
-                    string name_variable = File.ReadAllText(global_variable);
+                    string name_variable = File.ReadAllText(global_variable).Trim();
                     if (!string.IsNullOrEmpty(name_variable))
                     {
                         string name = Environment.GetEnvironmentVariable(name_variable, EnvironmentVariableTarget.User);
@@ -438,6 +440,9 @@ namespace SolveNex
             int LogicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
             int PhysicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
 
+            g.ReleaseHdc(desktop);
+            g.Dispose();
+
             float ScreenScalingFactor = (float)PhysicalScreenHeight / (float)LogicalScreenHeight;
             return ScreenScalingFactor; // 1.25 = 125%
         }
@@ -461,7 +466,7 @@ namespace SolveNex
                     result.dpi = 175;
                     break;
                 default:
-                    result.dpi = 100;
+                    result.dpi = (int)(dpi * 100 / 96);
                     break;
             }
             return await Task.FromResult(result);
@@ -653,7 +658,7 @@ namespace SolveNex
             if (resultWorck.result)
             {
                 await AddLog.Add("LoadImportProfiles-ok " + currentUser);
-                _notifyIcon.ShowBalloonTip(3000, "Добро пожаловать " + currentUser, "Ваш профиль настроек успешно загружен", ToolTipIcon.Warning);
+                _notifyIcon.ShowBalloonTip(3000, "Добро пожаловать " + currentUser, "Ваш профиль настроек успешно загружен", ToolTipIcon.Info);
             }
             else
             {
@@ -668,7 +673,7 @@ namespace SolveNex
             {
                 resultWorck.error = _import.ImportProfiles(nipFileName);
             }
-            resultWorck.result = true;
+            resultWorck.result = string.IsNullOrEmpty(resultWorck.error);
             return await Task.FromResult(resultWorck);
         }
         async Task importAllProfilesNVIDIATextFormat()
@@ -704,9 +709,12 @@ namespace SolveNex
 
         private async void FormForTray_FormClosing(object sender, FormClosingEventArgs e)
         {
-            e.Cancel = true;
+            e.Cancel = !exit_programm && e.CloseReason == CloseReason.UserClosing;
             await SaveSpeedMous(trackBar1.Value);
-            FormHide();
+            if (e.Cancel)
+            {
+                FormHide();
+            }
         }
 
         private async void trackBar1_Scroll(object sender, EventArgs e)
@@ -737,7 +745,7 @@ namespace SolveNex
                         return;
                     }
                 }
-
+                Directory.CreateDirectory(path_curent_user);
                 File.WriteAllText(file_resolution, JsonConvert.SerializeObject(mouse));
             }
             catch (Exception ex)

@@ -32,11 +32,12 @@ namespace MyLog
             // learn that a line was lost.
             try
             {
-                // The three reads of DateTime.Now must agree with the name built in GetLogPath;
-                // month and day are unpadded, so 5 March gives "log-3-5.log".
-                string currentDate = DateTime.Now.ToString();
-                string sDay = DateTime.Now.Day.ToString();
-                string sMonth = DateTime.Now.Month.ToString();
+                // One read of DateTime.Now gives the line's time and the file's name, as GetLogPath
+                // builds it; month and day are unpadded, so 5 March gives "log-3-5.log".
+                DateTime now = DateTime.Now;
+                string currentDate = now.ToString();
+                string sDay = now.Day.ToString();
+                string sMonth = now.Month.ToString();
                 // process name
                 string name = Process.GetCurrentProcess().ProcessName;
                 //message logging
@@ -68,9 +69,10 @@ namespace MyLog
             // here too.
             try
             {
-                string currentDate = DateTime.Now.ToString();
-                string sDay = DateTime.Now.Day.ToString();
-                string sMonth = DateTime.Now.Month.ToString();
+                DateTime now = DateTime.Now;
+                string currentDate = now.ToString();
+                string sDay = now.Day.ToString();
+                string sMonth = now.Month.ToString();
                 // process name
                 string name = Process.GetCurrentProcess().ProcessName;
                 //message logging
@@ -103,12 +105,10 @@ namespace MyLog
                 string[] allfiles = Directory.GetFiles(pach, name);
                 foreach (string logfile in allfiles)
                 {
-                    // Only the day of year is compared, so a file last written on the same day
-                    // number of another year is kept.
                     if (File.Exists(logfile))
                     {
                         // Log file deleted 1 day
-                        if (File.GetLastWriteTime(logfile).DayOfYear != DateTime.Now.DayOfYear)
+                        if (File.GetLastWriteTime(logfile).Date != DateTime.Now.Date)
                             await Task.Run(() => File.Delete(logfile));
                     }
                 }

@@ -61,11 +61,13 @@ namespace BraviBex
         public async Task AskAccessControl(string mac, string compName, string gameId, string gameName, string description)
         {
             _mac = mac;
+            ServerEvents.getInstance().DisconnectServer -= Disconnect;
             ServerEvents.getInstance().DisconnectServer += Disconnect;
             try
             {
                 Init();
-                await Task.Factory.StartNew(async () => await _service.AskAccessControl(mac, compName, gameId, gameName, description)).ConfigureAwait(false);
+                // Unwrap waits for the call itself; Mono's proxy returns no task once a one-way call is sent
+                await Task.Factory.StartNew(async () => await (_service.AskAccessControl(mac, compName, gameId, gameName, description) ?? Task.CompletedTask)).Unwrap().ConfigureAwait(false);
 
             }
             catch(Exception e)
@@ -78,6 +80,7 @@ namespace BraviBex
         {
             try
             {
+                (_service as ICommunicationObject)?.Abort();
                 EndpointAddress _serviceAddress = new EndpointAddress("net.tcp://" + ServiceIpAddress + "/" + ServiceName);
                 NetTcpBinding _labContclientBinding = new NetTcpBinding(SecurityMode.None);
                 var _channelFactoryIdentification = new DuplexChannelFactory<IServiceRgAuth>(
@@ -127,7 +130,12 @@ namespace BraviBex
             }
         }
 
-        public void Dispose(){}
+        public void Dispose()
+        {
+            ServerEvents.getInstance().DisconnectServer -= Disconnect;
+            _checkConnectTimer?.Dispose();
+            (_service as ICommunicationObject)?.Abort();
+        }
     }
 
     class MyCallback : IServiceRgAuthCallback

@@ -18,7 +18,7 @@ using WCF;
 
 namespace BraviBex
 {
-    public class ServiceRgAuth : IServiceRgAuth
+    public class ServiceRgAuth : IServiceRgAuth, IDisposable
     {
 
         internal const string protectKey = "PROTECT_KEY_PLACEHOLDER";
@@ -31,6 +31,7 @@ namespace BraviBex
         {
 
 
+            _localUpdateManager.AccessResult -= _localUpdateManager_AccessResult;
             _localUpdateManager.AccessResult += _localUpdateManager_AccessResult;
 
             _computerContext = OperationContext.Current;
@@ -101,6 +102,7 @@ namespace BraviBex
             }
             catch (Exception e)
             {
+                AddLog.Insert(e.Message, "Reconnect");
             }
 
             return "";
@@ -129,6 +131,14 @@ namespace BraviBex
             }
 
         }
+        /// <summary>
+        /// The session's end releases the instance: it no longer listens for the admin's answers
+        /// </summary>
+        public void Dispose()
+        {
+            _localUpdateManager.AccessResult -= _localUpdateManager_AccessResult;
+        }
+
         public string GetAuthToken()
         {
 

@@ -185,9 +185,8 @@ namespace INIFile.Files
                 bool default_value = true;
                 string value = IniReadValueOrWriteDefaultValue("authorization", "is_encript_token", default_value.ToString());
                 bool value_bool = true;
-                // Text that does not parse as a bool reads as false, not as the default true. For
-                // example, "yes" or "1" disables encryption.
-                return bool.TryParse(value, out value_bool) ? value_bool : false;
+                // Text that does not parse as a bool, such as "yes" or "1", reads as the default.
+                return bool.TryParse(value, out value_bool) ? value_bool : default_value;
             }
             set
             {
@@ -243,9 +242,8 @@ namespace INIFile.Files
                 bool default_value = true;
                 string value = IniReadValueOrWriteDefaultValue("tournament", "show_in_taskbar", default_value.ToString());
                 bool value_bool = false;
-                // Text that does not parse hides the taskbar entry (false), even though the
-                // default written to the file is true.
-                return bool.TryParse(value, out value_bool) ? value_bool : false;
+                // Text that does not parse reads as the default.
+                return bool.TryParse(value, out value_bool) ? value_bool : default_value;
             }
             set
             {
@@ -263,9 +261,8 @@ namespace INIFile.Files
                 bool default_value = true;
                 string value = IniReadValueOrWriteDefaultValue("tournament", "show_start", default_value.ToString());
                 bool value_bool = false;
-                // Text that does not parse reads as false, so the start button is hidden even
-                // though the default is true.
-                return bool.TryParse(value, out value_bool) ? value_bool : false;
+                // Text that does not parse reads as the default.
+                return bool.TryParse(value, out value_bool) ? value_bool : default_value;
             }
             set
             {

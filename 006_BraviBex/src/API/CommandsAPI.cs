@@ -64,14 +64,14 @@ namespace BraviBex.API
                 case EvriLin.Model.Property.APIType.api_langame:
                     // For LanGame the ShellPassword setting carries the API key, not a password.
                     LanGameAPI lanGameAPIClient = new LanGameAPI(this.ShellIpAddress, this.ShellPassword);   //this.ShellPassword - х ключ
-                    // The description must look like "guestId:sessionId"; with no colon, guest[1]
-                    // throws IndexOutOfRangeException.
+                    // The description looks like "guestId:sessionId"; with no colon the session id
+                    // stays 0.
                     var guest = description.Split(':');
 
                     // A part that fails to parse leaves its id at 0, which then matches only a
                     // session whose ids are also zero.
                     int.TryParse(guest[0], out int guest_id);
-                    int.TryParse(guest[1], out int sesionID);
+                    int.TryParse(guest.Length > 1 ? guest[1] : "", out int sesionID);
 
                     // Scans at most pages 1 to 9 of guest sessions, so a session beyond page 9 is
                     // never found.
@@ -98,8 +98,14 @@ namespace BraviBex.API
                     await mySql.Connect(ShellIpAddress, ShellLogin, ShellPassword, ShellDBName);
                     // The Asta lookup compares against the MAC as passed in; the query strips only
                     // dashes from the stored value.
-                    tarifs = await mySql.GetCurentTarif(mac);
-                    await mySql.Disconnect();
+                    try
+                    {
+                        tarifs = await mySql.GetCurentTarif(mac);
+                    }
+                    finally
+                    {
+                        await mySql.Disconnect();
+                    }
                     break;
             }
             return tarifs;
@@ -159,8 +165,14 @@ namespace BraviBex.API
                 case EvriLin.Model.Property.APIType.api_asta:
                     MySqlExchange mySql = new MySqlExchange();
                     await mySql.Connect(ShellIpAddress, ShellLogin, ShellPassword, ShellDBName);
-                    tarifs = await mySql.GetProductAll();
-                    await mySql.Disconnect();
+                    try
+                    {
+                        tarifs = await mySql.GetProductAll();
+                    }
+                    finally
+                    {
+                        await mySql.Disconnect();
+                    }
                     break;
             }
             return tarifs;

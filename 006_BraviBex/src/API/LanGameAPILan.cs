@@ -53,9 +53,7 @@ namespace BraviBex.API
             else
             {
                 output.result = false;
-                // This records the content object's type name, not the body text already read into
-                // contentResponse.
-                output.error = response.Content.ToString();
+                output.error = contentResponse;
                 await AddLog.InsertAsync($"LanGameAPI:{cF_Contener.url}error{output.error}");
                 throw new ArgumentNullException(output.error);
             }

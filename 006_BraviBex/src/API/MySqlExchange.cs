@@ -51,6 +51,7 @@ namespace BraviBex.API
             {
                 await AddLog.InsertAsync("Connect error:" + ex.Message);
                 MessageBox.Show(ex.Message);
+                throw;
             }
         }
         /////////////////////////////////////////////////////////////////////

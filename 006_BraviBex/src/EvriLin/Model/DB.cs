@@ -80,7 +80,7 @@ namespace EvriLin.Model
         {
             foreach (var fieldName in new List<string>(Enumerable.Range(0, reader.FieldCount).Select(reader.GetName)))
             {
-                if (reader[fieldName] != null)
+                if (reader[fieldName] != DBNull.Value)
                 {
                     var pInfo = GetType().GetProperty(fieldName);
                     if (pInfo != null)

@@ -48,6 +48,7 @@ namespace EvriLin.Model
         public void SelectGameByTariff(string tariff, string gameId)
         {
             string commandText = "SELECT * FROM " + _tableName + " WHERE `TariffName` = @TariffName AND `GameRentalId` = @GameRentalId LIMIT 1;";
+            Id = 0;
 
             using (var connection = new SqliteConnection(_dataSource))
             {
@@ -76,6 +77,7 @@ namespace EvriLin.Model
         public List<string> SelectAllGamesByTariff(string tariff)
         {
             List<string> _result = new List<string>();
+            tariffAndGameList.Clear();
             if (_dataSource != null)
             {
                 using (var connection = new SqliteConnection(_dataSource))

@@ -86,7 +86,8 @@ namespace BraviBex.Model.DB
             // property name exactly as the column is named, for example mac or status.
             foreach (var name in Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).ToList())
             {
-                if (reader[name] != null)
+                // NULL columns are skipped, so the property keeps its value.
+                if (reader[name] != DBNull.Value)
                 {
                     var prop = GetType().GetProperty(name);
                     if (prop != null)
