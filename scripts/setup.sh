@@ -11,7 +11,7 @@ if [ -n "$missing" ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -q $missing
 fi
 # SQLCipher 4.5.5 (SQLite 3.42) for the encrypted database, built once from the npm registry's amalgamation;
-# 006_BraviBex/SQLitePCLRaw.provider.sqlite3.dll.config maps sqlite3 to it
+# BraviBex/SQLitePCLRaw.provider.sqlite3.dll.config maps sqlite3 to it
 lib=/usr/local/lib/libsqlcipher.so
 if [ ! -f "$lib" ]; then
     src=$(mktemp -d)

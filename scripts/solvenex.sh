@@ -6,8 +6,8 @@
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 bash "$root/scripts/setup.sh"
-dotnet build "$root/003_SolveNex/SolveNex.csproj" -nologo -v q
-out="$root/003_SolveNex/bin/Debug"
+dotnet build "$root/SolveNex/SolveNex.csproj" -nologo -v q
+out="$root/SolveNex/bin/Debug"
 gcc -shared -fPIC -o "$out/libUser32.so" "$root/stubs/windows/User32.c"
 mkdir -p "$out/profiles"
 export PATH="$root/stubs/windows/programs:$root/stubs/wmic:$PATH"
