@@ -112,15 +112,15 @@ namespace SolveNex
             }
             if (File.Exists(file_resolution))
             {
-                MyResolution mouse = JsonConvert.DeserializeObject<MyResolution>(File.ReadAllText(file_resolution));
-                MyResolution ceurrent = await GetResolution();
-                if (ceurrent.y != mouse.y || ceurrent.x != mouse.x || ceurrent.refrech != mouse.refrech || ceurrent.color != mouse.color)
+                MyResolution resolution = JsonConvert.DeserializeObject<MyResolution>(File.ReadAllText(file_resolution));
+                MyResolution current = await GetResolution();
+                if (current.y != resolution.y || current.x != resolution.x || current.refrech != resolution.refrech || current.color != resolution.color)
                 {
-                    await SetMyResolution(mouse);
+                    await SetMyResolution(resolution);
                 }
-                if (ceurrent.dpi != mouse.dpi)
+                if (current.dpi != resolution.dpi)
                 {
-                    await SetDPI(mouse.dpi);
+                    await SetDPI(resolution.dpi);
                 }
             }
         }
@@ -128,14 +128,14 @@ namespace SolveNex
         {
             if (!no_mouse)
             {
-                string file_resolution = Path.Combine(path_curent_user, "speed.json");
-                if (!File.Exists(file_resolution) && userMod)
+                string file_speed = Path.Combine(path_curent_user, "speed.json");
+                if (!File.Exists(file_speed) && userMod)
                 {
-                    file_resolution = Path.Combine(profiles_path, ip, "speed.json");
+                    file_speed = Path.Combine(profiles_path, ip, "speed.json");
                 }
-                if (File.Exists(file_resolution))
+                if (File.Exists(file_speed))
                 {
-                    MyMous mouse = JsonConvert.DeserializeObject<MyMous>(File.ReadAllText(file_resolution));
+                    MyMous mouse = JsonConvert.DeserializeObject<MyMous>(File.ReadAllText(file_speed));
                     int speed = await GetSpeedMous();
                     if (speed != mouse.speed)
                     {
@@ -224,7 +224,7 @@ namespace SolveNex
                 {
                     if (arguments[i] == "-no_mouse")
                     {
-                        no_mouse = true; ;
+                        no_mouse = true;
                         contextMenuStrip1.Items.Remove(настройкиМышкиToolStripMenuItem);
                         trackBar1.Enabled = false;
                         this.Hide();
@@ -443,8 +443,7 @@ namespace SolveNex
             g.ReleaseHdc(desktop);
             g.Dispose();
 
-            float ScreenScalingFactor = (float)PhysicalScreenHeight / (float)LogicalScreenHeight;
-            return ScreenScalingFactor; // 1.25 = 125%
+            return (float)PhysicalScreenHeight / LogicalScreenHeight; // 1.25 = 125%
         }
 
         async Task<MyResolution> GetResolution()
@@ -696,10 +695,7 @@ namespace SolveNex
         }
         async Task Screan()
         {
-            Screen s = Screen.PrimaryScreen;
-            int w = s.Bounds.Width;
-            int h = s.Bounds.Height;
-            CResolution c = new CResolution(1600, 1024);
+            new CResolution(1600, 1024);
             await Task.CompletedTask;
         }
         private async void button7_Click(object sender, EventArgs e)
@@ -737,16 +733,16 @@ namespace SolveNex
                 {
                     speed = speed
                 };
-                string file_resolution = Path.Combine(path_curent_user, "speed.json");
+                string file_speed = Path.Combine(path_curent_user, "speed.json");
                 if (!userMod)
                 {
-                    if (File.Exists(file_resolution))
+                    if (File.Exists(file_speed))
                     {
                         return;
                     }
                 }
                 Directory.CreateDirectory(path_curent_user);
-                File.WriteAllText(file_resolution, JsonConvert.SerializeObject(mouse));
+                File.WriteAllText(file_speed, JsonConvert.SerializeObject(mouse));
             }
             catch (Exception ex)
             {
