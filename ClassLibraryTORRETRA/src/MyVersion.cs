@@ -29,25 +29,25 @@ namespace ClassLibraryTORRETRA
         public static async Task<long> ComparisonVer(string ver,string ver2)
         {
             long result= 0;
-            MyVersion battleNet1 = await MyVersion.ConvertVer(ver);
-            MyVersion battleNet2 = await MyVersion.ConvertVer(ver2);
+            MyVersion version1 = await MyVersion.ConvertVer(ver);
+            MyVersion version2 = await MyVersion.ConvertVer(ver2);
             int count = 0;
 
             // The loop runs to the longer list; the shorter one reads as 0 past its end, so "1.2"
             // and "1.2.0" compare equal.
-            if (battleNet1.version.Count() < battleNet2.version.Count()) {
-                count = battleNet2.version.Count();
+            if (version1.version.Count() < version2.version.Count()) {
+                count = version2.version.Count();
             }
             else
             {
-                count = battleNet1.version.Count();
+                count = version1.version.Count();
             }
 
                 for (int i = 0; i < count; i++) {
                 long val1 = 0;
                 long val2 = 0;
-                val1 = battleNet1.version.ElementAtOrDefault(i);
-                val2 = battleNet2.version.ElementAtOrDefault(i);
+                val1 = version1.version.ElementAtOrDefault(i);
+                val2 = version2.version.ElementAtOrDefault(i);
 
                 // Subtraction can overflow for components near the long range limits, flipping the
                 // sign.
@@ -69,22 +69,22 @@ namespace ClassLibraryTORRETRA
         public static async Task<MyVersion> ConvertVer(string ver)
         {
             if(string.IsNullOrEmpty(ver)) ver= "0";
-            MyVersion Battlenet = new MyVersion();
-            Battlenet.version = new List<long>();
+            MyVersion myVersion = new MyVersion();
+            myVersion.version = new List<long>();
             string[] ver_mas = ver.Split(new char[] { '.' });
             foreach (string item in ver_mas)
             {
                 if (long.TryParse(item, out long result))
                 {
-                    Battlenet.version.Add(result);
+                    myVersion.version.Add(result);
                 }
                 else
                 {
-                    Battlenet.version.Add(0);
+                    myVersion.version.Add(0);
                 }
 
             }
-            return await Task.FromResult(Battlenet);
+            return await Task.FromResult(myVersion);
         }
 
         /// <summary>
