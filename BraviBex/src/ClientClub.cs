@@ -16,7 +16,7 @@ namespace BraviBex
 {
     public class ClientClub
     {
-        public async Task<string> GetCurrentUser(bool getSesinoLangame = false)
+        public async Task<string> GetCurrentUser(bool getSessionLangame = false)
         {
             string _result = "";
             try{
@@ -34,7 +34,7 @@ namespace BraviBex
                             LanGameAPILan _langameapilan = new LanGameAPILan();
                             LocalStatus _localStatus = await _langameapilan.ShowConfig();
                             if (_localStatus != null && _localStatus.guest_id > 0){
-                                if(getSesinoLangame){
+                                if(getSessionLangame){
                                     _result = _localStatus.guest_id.ToString() + ":" +  _localStatus.currentSessionID.ToString();
                                 }
                                 else{
@@ -112,9 +112,7 @@ namespace BraviBex
                 try{
                     if(string.IsNullOrEmpty(_result)){
 
-                        var _RENTAL_GAMES_ICAFE_CLIENT_PATH = new RentalGamesIni("").PathIcafe;
-
-                        string _path_icafe = _RENTAL_GAMES_ICAFE_CLIENT_PATH;
+                        string _path_icafe = new RentalGamesIni("").PathIcafe;
                         if(string.IsNullOrEmpty(_path_icafe)){
                             // HKEY_LOCAL_MACHINE\SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall\Overwolf
                             string _regInstallLocation = await RegManager.Reg_Read64_Task(

@@ -82,13 +82,13 @@ namespace BraviBex
             {
                 (_service as ICommunicationObject)?.Abort();
                 EndpointAddress _serviceAddress = new EndpointAddress("net.tcp://" + ServiceIpAddress + "/" + ServiceName);
-                NetTcpBinding _labContclientBinding = new NetTcpBinding(SecurityMode.None);
-                var _channelFactoryIdentification = new DuplexChannelFactory<IServiceRgAuth>(
+                NetTcpBinding _clientBinding = new NetTcpBinding(SecurityMode.None);
+                var _channelFactory = new DuplexChannelFactory<IServiceRgAuth>(
                     new InstanceContext(new MyCallback()),
-                    _labContclientBinding,
+                    _clientBinding,
                     _serviceAddress
                 );
-                _service = _channelFactoryIdentification.CreateChannel();
+                _service = _channelFactory.CreateChannel();
                 // Opened here, before the timer's Reconnect and the caller's call can both try to open it
                 ((ICommunicationObject)_service).Open();
                 if(_checkConnectTimer == null)

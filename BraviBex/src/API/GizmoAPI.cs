@@ -42,15 +42,15 @@ namespace BraviBex.API
         /// <summary>
         /// Sends one request and unwraps the "result" field of the response envelope.
         /// </summary>
-        private async Task<GizmoAPIModel> Http(Rest_Contener cF_Contener)
+        private async Task<GizmoAPIModel> Http(Rest_Contener rest_Contener)
         {
             GizmoAPIModel output = new GizmoAPIModel();
 
-            RestRequest request = new RestRequest(cF_Contener.url, cF_Contener.method);
+            RestRequest request = new RestRequest(rest_Contener.url, rest_Contener.method);
 
-            if (cF_Contener.data != null)
+            if (rest_Contener.data != null)
             {
-                request.AddBody(cF_Contener.data, "application/json");
+                request.AddBody(rest_Contener.data, "application/json");
             }
 
             var response = await RestClient.ExecuteAsync(request);
@@ -67,7 +67,7 @@ namespace BraviBex.API
             {
                 output.result = false;
                 output.error = response.Content;
-                await AddLog.InsertAsync($"GizmoAPI:{cF_Contener.url}error{output.error}");
+                await AddLog.InsertAsync($"GizmoAPI:{rest_Contener.url}error{output.error}");
                 throw new ArgumentNullException(output.error);
             }
             return output;
@@ -78,8 +78,8 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = "/api/hostcomputers";
             rest_Contener.method = Method.Get;
-            var stroka = await Http(rest_Contener);
-            return stroka.result_object.ToObject<List<HostComputer>>(jsonSerializer);
+            var model = await Http(rest_Contener);
+            return model.result_object.ToObject<List<HostComputer>>(jsonSerializer);
         }
 
         /// <summary>
@@ -109,8 +109,8 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = "/api/usersessions/active";
             rest_Contener.method = Method.Get;
-            var stroka = await Http(rest_Contener);
-            return stroka.result_object.ToObject<List<UserSessionsActive>>(jsonSerializer);
+            var model = await Http(rest_Contener);
+            return model.result_object.ToObject<List<UserSessionsActive>>(jsonSerializer);
         }
 
         /// <summary>
@@ -138,8 +138,8 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = "/api/users/" + userId.ToString() + "/producttime";
             rest_Contener.method = Method.Get;
-            var stroka = await Http(rest_Contener);
-            return stroka.result_object.ToObject<List<UserProductTime>>(jsonSerializer);
+            var model = await Http(rest_Contener);
+            return model.result_object.ToObject<List<UserProductTime>>(jsonSerializer);
         }
 
         public async Task<ProductPagedList> GetAllProducts()
@@ -147,19 +147,18 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = "/api/v2.0/products?IsDeleted=false&Limit=100";
             rest_Contener.method = Method.Get;
-            var stroka = await Http(rest_Contener);
-            return stroka.result_object.ToObject<ProductPagedList>(jsonSerializer);
+            var model = await Http(rest_Contener);
+            return model.result_object.ToObject<ProductPagedList>(jsonSerializer);
         }
 
         public async Task<ProductPagedList> GetAllProducts(ProductTypeinteger productType)
         {
             Rest_Contener rest_Contener = new Rest_Contener();
-            // Parsing the enum's own name back gives the same value, so this sends the numeric
-            // product type, e.g. paket becomes 1.
-            rest_Contener.url = "/api/v2.0/products?ProductType=" + ((int)(Enum.Parse(typeof(ProductTypeinteger), productType.ToString()))).ToString() + "&IsDeleted=false&Limit=100";
+            // Sends the numeric product type, e.g. paket becomes 1.
+            rest_Contener.url = "/api/v2.0/products?ProductType=" + ((int)productType).ToString() + "&IsDeleted=false&Limit=100";
             rest_Contener.method = Method.Get;
-            var stroka = await Http(rest_Contener);
-            return stroka.result_object.ToObject<ProductPagedList>(jsonSerializer);
+            var model = await Http(rest_Contener);
+            return model.result_object.ToObject<ProductPagedList>(jsonSerializer);
         }
 
         /// <summary>

@@ -44,15 +44,15 @@ namespace BraviBex.API
         /// <summary>
         /// Unwraps the "status"/"data" envelope, so result can be false even on HTTP 200.
         /// </summary>
-        private async Task<LanGameAPIModel> Http(Rest_Contener cF_Contener)
+        private async Task<LanGameAPIModel> Http(Rest_Contener rest_Contener)
         {
             LanGameAPIModel output = new LanGameAPIModel();
 
-            RestRequest request = new RestRequest(cF_Contener.url, cF_Contener.method);
+            RestRequest request = new RestRequest(rest_Contener.url, rest_Contener.method);
 
-            if(cF_Contener.data != null)
+            if(rest_Contener.data != null)
             {
-                request.AddBody(cF_Contener.data, "application/json");
+                request.AddBody(rest_Contener.data, "application/json");
             }
 
             var response = await RestClient.ExecuteAsync(request);
@@ -69,7 +69,7 @@ namespace BraviBex.API
             {
                 output.result = false;
                 output.error = response.Content;
-                await AddLog.InsertAsync($"LanGameAPI:{cF_Contener.url}error{output.error}");
+                await AddLog.InsertAsync($"LanGameAPI:{rest_Contener.url}error{output.error}");
                 throw new ArgumentNullException(output.error);
             }
             return output;
@@ -81,15 +81,15 @@ namespace BraviBex.API
         /// Takes the whole response body as JSON with no envelope, and adds the transport error
         /// message to the logged error.
         /// </summary>
-        private async Task<LanGameAPIModel> HttpLocal(Rest_Contener cF_Contener)
+        private async Task<LanGameAPIModel> HttpLocal(Rest_Contener rest_Contener)
         {
             LanGameAPIModel output = new LanGameAPIModel();
 
-            RestRequest request = new RestRequest(cF_Contener.url, cF_Contener.method);
+            RestRequest request = new RestRequest(rest_Contener.url, rest_Contener.method);
 
-            if (cF_Contener.data != null)
+            if (rest_Contener.data != null)
             {
-                request.AddBody(cF_Contener.data, "application/json");
+                request.AddBody(rest_Contener.data, "application/json");
             }
 
             var response = await RestClient.ExecuteAsync(request);
@@ -104,7 +104,7 @@ namespace BraviBex.API
             {
                 output.result = false;
                 output.error = response.Content + response.ErrorMessage;
-                await AddLog.InsertAsync($"LanGameAPI:{cF_Contener.url}error{output.error}");
+                await AddLog.InsertAsync($"LanGameAPI:{rest_Contener.url}error{output.error}");
                 throw new ArgumentNullException(output.error);
             }
             return output;
@@ -115,8 +115,8 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = "/F5/ShowConfig";
             rest_Contener.method = Method.Get;
-            var stroka = await HttpLocal(rest_Contener);
-            return stroka.result_object.ToObject<LocalStatus>(jsonSerializer);
+            var model = await HttpLocal(rest_Contener);
+            return model.result_object.ToObject<LocalStatus>(jsonSerializer);
         }
 
         public async Task<List<TariffsTypeGroupsResponse>> GetAllProducts()
@@ -124,8 +124,8 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = "/public_api/tariffs/types_groups/list";
             rest_Contener.method = Method.Get;
-            var stroka = await Http(rest_Contener);
-            return stroka.result_object.ToObject<List<TariffsTypeGroupsResponse>>(jsonSerializer);
+            var model = await Http(rest_Contener);
+            return model.result_object.ToObject<List<TariffsTypeGroupsResponse>>(jsonSerializer);
         }
 
         /// <summary>
@@ -137,8 +137,8 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = $"/public_api/guests/sessions?page_limit={limit}&page={page}";
             rest_Contener.method = Method.Get;
-            var stroka = await Http(rest_Contener);
-            return stroka.result_object.ToObject<List<GuestSessionsResponse>>(jsonSerializer);
+            var model = await Http(rest_Contener);
+            return model.result_object.ToObject<List<GuestSessionsResponse>>(jsonSerializer);
         }
     }
 }

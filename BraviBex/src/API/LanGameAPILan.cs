@@ -31,13 +31,13 @@ namespace BraviBex.API
 
 
 
-        private async Task<LanGameAPIModel> HttpLocal(Rest_Contener cF_Contener)
+        private async Task<LanGameAPIModel> HttpLocal(Rest_Contener rest_Contener)
         {
             LanGameAPIModel output = new LanGameAPIModel();
 
             // The URL is fixed to the local agent and the method is always GET, whatever the
             // container holds.
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://127.0.0.1:2556" + cF_Contener.url);
+            var request = new HttpRequestMessage(HttpMethod.Get, "https://127.0.0.1:2556" + rest_Contener.url);
             request.Headers.Add("Accept", "application/json");
             var response = await client.SendAsync(request);
             // The body is read before the status check so the JSON can be parsed on success.
@@ -54,7 +54,7 @@ namespace BraviBex.API
             {
                 output.result = false;
                 output.error = contentResponse;
-                await AddLog.InsertAsync($"LanGameAPI:{cF_Contener.url}error{output.error}");
+                await AddLog.InsertAsync($"LanGameAPI:{rest_Contener.url}error{output.error}");
                 throw new ArgumentNullException(output.error);
             }
             return output;
@@ -65,8 +65,8 @@ namespace BraviBex.API
             Rest_Contener rest_Contener = new Rest_Contener();
             rest_Contener.url = "/F5/ShowConfig";
             rest_Contener.method = Method.Get;
-            var stroka = await HttpLocal(rest_Contener);
-            return stroka.result_object.ToObject<LocalStatus>(jsonSerializer);
+            var model = await HttpLocal(rest_Contener);
+            return model.result_object.ToObject<LocalStatus>(jsonSerializer);
         }
     }
 }

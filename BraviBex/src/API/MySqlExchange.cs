@@ -101,9 +101,9 @@ namespace BraviBex.API
             List<string> output = new List<string> { };
 
             string sql = "SELECT PacketsTimeID, PriceListID, BlockTimeID  FROM asta.compstate where REPLACE(mac, '-', '') = @mac;";
-            MySqlCommand cmdPacket = new MySqlCommand(sql, conn);
-            cmdPacket.Parameters.AddWithValue("mac", mac);
-            MySqlDataReader reader = cmdPacket.ExecuteReader();
+            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            cmd.Parameters.AddWithValue("mac", mac);
+            MySqlDataReader reader = cmd.ExecuteReader();
             int PacketsTimeID = 0;
             int PriceListID = 0;
             int BlockTimeID = 0;
@@ -145,10 +145,10 @@ namespace BraviBex.API
 
 
             string sql = "SELECT PriceName FROM price_list_open_res where idRES IN (SELECT PriceListResID FROM price_list_open_date_time_tracks where Category IN (SELECT DateTimeTrackID FROM price_list_open_main where id = @id))";
-            MySqlCommand cmdPacket = new MySqlCommand(sql, conn);
-            cmdPacket.Parameters.AddWithValue("id", id);
+            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            cmd.Parameters.AddWithValue("id", id);
 
-            MySqlDataReader reader = cmdPacket.ExecuteReader();
+            MySqlDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
             {
@@ -164,10 +164,10 @@ namespace BraviBex.API
             string sql = "SELECT PriceName FROM price_list_block_res where " +
                 " idRES IN(SELECT PriceListResID FROM price_list_block_date_time_tracks where Category IN " +
                 "(SELECT DateTimeTrackID FROM price_list_block_main where id = @id))";
-            MySqlCommand cmdPacket = new MySqlCommand(sql, conn);
-            cmdPacket.Parameters.AddWithValue("id", id);
+            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            cmd.Parameters.AddWithValue("id", id);
 
-            MySqlDataReader reader = cmdPacket.ExecuteReader();
+            MySqlDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
             {

@@ -39,11 +39,11 @@ namespace BraviBex.Model
         /// </summary>
         public void AddFlagNeedUpdateAllComputers()
         {
-            string selectSql = "UPDATE computers SET need_update = 1;";
+            string updateSql = "UPDATE computers SET need_update = 1;";
             using (var connection = new SqliteConnection(_dataSource))
             {
                 connection.Open();
-                var command = new SqliteCommand(selectSql, connection);
+                var command = new SqliteCommand(updateSql, connection);
                 command.ExecuteNonQuery();
             }
         }
@@ -54,11 +54,11 @@ namespace BraviBex.Model
         /// </summary>
         public void AddStatusDisconnectAllComputers()
         {
-            string selectSql = "UPDATE computers SET is_connect = 0, is_download = 0;";
+            string updateSql = "UPDATE computers SET is_connect = 0, is_download = 0;";
             using (var connection = new SqliteConnection(_dataSource))
             {
                 connection.Open();
-                var command = new SqliteCommand(selectSql, connection);
+                var command = new SqliteCommand(updateSql, connection);
                 command.ExecuteNonQuery();
             }
         }
@@ -97,11 +97,11 @@ namespace BraviBex.Model
         {
             // Only rows in game_run get the value 3, which is the value CheckRunComputer compares
             // against its limit of 5.
-            string selectSql = "UPDATE computers SET disconnect_timer = 3 WHERE status = 'game_run';";
+            string updateSql = "UPDATE computers SET disconnect_timer = 3 WHERE status = 'game_run';";
             using (var connection = new SqliteConnection(_dataSource))
             {
                 connection.Open();
-                var command = new SqliteCommand(selectSql, connection);
+                var command = new SqliteCommand(updateSql, connection);
                 command.ExecuteNonQuery();
             }
         }
@@ -109,11 +109,11 @@ namespace BraviBex.Model
         public void ClearStatus()
         {
             // Only pending ask_game_run requests go back to none. Running games keep their status.
-            string selectSql = "UPDATE computers SET status = 'none' WHERE status = 'ask_game_run';";
+            string updateSql = "UPDATE computers SET status = 'none' WHERE status = 'ask_game_run';";
             using (var connection = new SqliteConnection(_dataSource))
             {
                 connection.Open();
-                var command = new SqliteCommand(selectSql, connection);
+                var command = new SqliteCommand(updateSql, connection);
                 command.ExecuteNonQuery();
             }
         }

@@ -111,13 +111,13 @@ namespace BraviBex.Model.DB
 
         private string CreateUpdateSqlExpression(List<string> fields)
         {
-            var dictionary = new List<String>();
+            var assignments = new List<String>();
             foreach (string field in fields)
             {
-                dictionary.Add(field + " = @" + field);
+                assignments.Add(field + " = @" + field);
             }
             // For fields [name] this builds UPDATE table SET name = @name WHERE Id = @Id.
-            return "UPDATE " + _tableName + " SET " + string.Join(",", dictionary) + " WHERE Id = @Id;";
+            return "UPDATE " + _tableName + " SET " + string.Join(",", assignments) + " WHERE Id = @Id;";
         }
     }
 }
