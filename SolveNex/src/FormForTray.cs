@@ -585,9 +585,9 @@ namespace SolveNex
         }
         private void button2_Click(object sender, EventArgs e)
         {
-            ExportCurrentProfile0(false);
+            ExportCurrentProfileToChosenFile(false);
         }
-        void ExportCurrentProfile0(bool includePredefined)
+        void ExportCurrentProfileToChosenFile(bool includePredefined)
         {
             SaveFileDialog dlg = new SaveFileDialog();
             dlg.DefaultExt = @"*.nip";
